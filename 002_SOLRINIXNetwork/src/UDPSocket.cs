@@ -169,7 +169,7 @@ namespace SOLRINIX.Network {
                 uint x = IOC_IN | IOC_VENDOR | 12;
                 // The control code's top bit does not fit in a positive int, so it is cast
                 // unchecked; the option value is the single byte converted from false.
-                mServer.Client.IOControl(unchecked((int)x), new byte[] { Convert.ToByte(false) }, null);
+                if (Type.GetType("Mono.Runtime") == null) mServer.Client.IOControl(unchecked((int)x), new byte[] { Convert.ToByte(false) }, null);
             }
             catch (SocketException ex) {
                 return ex;

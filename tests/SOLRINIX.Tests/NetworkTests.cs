@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using SOLRINIX.Network;
+using Xunit;
+
+namespace SOLRINIX.Tests
+{
+    public class NetworkTests
+    {
+        [Fact]
+        public void TcpServerReceivesRepliesAndReportsStates()
+        {
+            int port = TestUtil.FreePort();
+            var states = new List<NetState>();
+            var serverData = new List<KeyValuePair<IPEndPoint, byte[]>>();
+            var clientData = new List<byte>();
+            TCPSocket server = new TCPSocket();
+            server.Host = "127.0.0.1"; server.Port = port; server.IsServer = true;
+            server.StateReceived += (iep, st) => { lock (states) states.Add(st); };
+            server.DataReceived += (iep, data) =>
+            {
+                lock (serverData) serverData.Add(new KeyValuePair<IPEndPoint, byte[]>(iep, data));
+                server.Send(iep, Encoding.ASCII.GetBytes("pong"));
+            };
+            server.Active = true;
+
+            TCPSocket client = new TCPSocket();
+            client.Init("127.0.0.1", port, false, false);
+            client.DataReceived += (iep, data) => { lock (clientData) clientData.AddRange(data); };
+            client.Active = true;
+            Assert.True(client.IsConnected);
+            client.Send("127.0.0.1", port, Encoding.ASCII.GetBytes("ping"));
+
+            Assert.True(TestUtil.WaitFor(() => clientData.Count == 4));
+            Assert.Equal("pong", Encoding.ASCII.GetString(clientData.ToArray()));
+            Assert.Equal("ping", Encoding.ASCII.GetString(serverData[0].Value));
+            Assert.Equal(IPAddress.Loopback, serverData[0].Key.Address);
+
+            client.Active = false;
+            Assert.True(TestUtil.WaitFor(() => { lock (states) return states.Contains(NetState.DisConnected); }));
+            Assert.Equal(new[] { NetState.Listen, NetState.Connected, NetState.DisConnected }, states.ToArray());
+            server.Active = false;
+        }
+
+        [Fact]
+        public void TcpClientReportsConnectAndSendErrors()
+        {
+            var states = new List<NetState>();
+            TCPSocket client = new TCPSocket();
+            client.Init("127.0.0.1", TestUtil.FreePort(), false, false);
+            client.StateReceived += (iep, st) => states.Add(st);
+            client.Active = true;
+            Assert.Equal(new[] { NetState.ErrorConnected }, states.ToArray());
+            Assert.False(client.IsConnected);
+            client.Send("127.0.0.1", 1, new byte[] { 1 });
+            Assert.Equal(NetState.ErrorComm, states.Last());
+        }
+
+        [Fact]
+        public void PackedMessageSplitOverTwoReceptionsIsDeliveredOnce()
+        {
+            int port = TestUtil.FreePort();
+            var received = new List<byte[]>();
+            TCPSocket server = new TCPSocket();
+            server.Init("127.0.0.1", port, true, true);
+            server.DataReceived += (iep, data) => { lock (received) received.Add(data); };
+            server.Active = true;
+
+            var framed = new List<byte>();
+            new DatagramPack().Pack(new List<byte>(Encoding.ASCII.GetBytes("hello world")), ref framed);
+            using (TcpClient raw = new TcpClient("127.0.0.1", port))
+            {
+                NetworkStream s = raw.GetStream();
+                s.Write(framed.ToArray(), 0, 7);
+                s.Flush();
+                System.Threading.Thread.Sleep(200);
+                s.Write(framed.ToArray(), 7, framed.Count - 7);
+                Assert.True(TestUtil.WaitFor(() => received.Count > 0));
+                System.Threading.Thread.Sleep(200);
+            }
+            Assert.Single(received);
+            Assert.Equal("hello world", Encoding.ASCII.GetString(received[0]));
+
+            // A packed client sends a frame that the packed server unpacks.
+            TCPSocket client = new TCPSocket();
+            client.Init("127.0.0.1", port, false, true);
+            client.Active = true;
+            client.Send("127.0.0.1", port, Encoding.ASCII.GetBytes("second"));
+            Assert.True(TestUtil.WaitFor(() => received.Count == 2));
+            Assert.Equal("second", Encoding.ASCII.GetString(received[1]));
+            client.Active = false;
+            server.Active = false;
+        }
+
+        [Fact]
+        public void DatagramPackKeepsIncompleteFrame()
+        {
+            var framed = new List<byte>();
+            new DatagramPack().Pack(new List<byte> { 1, 2, 3 }, ref framed);
+            var buffer = framed.Take(6).ToList();
+            var msg = new List<byte>();
+            Assert.False(new DatagramPack().UnPack(ref buffer, ref msg));
+            Assert.Equal(6, buffer.Count);
+            buffer.AddRange(framed.Skip(6));
+            buffer.Add(0xA5);
+            Assert.True(new DatagramPack().UnPack(ref buffer, ref msg));
+            Assert.Equal(new byte[] { 1, 2, 3 }, msg.ToArray());
+            Assert.Equal(new byte[] { 0xA5 }, buffer.ToArray());
+        }
+
+        [Fact]
+        public void UdpSocketsExchangeDatagramsWithSender()
+        {
+            int portA = TestUtil.FreePort(), portB = TestUtil.FreePort();
+            UDPSocket a = new UDPSocket(), b = new UDPSocket();
+            a.Init("127.0.0.1", portA, true, false);
+            b.Init("127.0.0.1", portB, true, false);
+            IPEndPoint from = null; byte[] got = null;
+            b.DataReceived += (iep, data) => { from = iep; got = data; };
+            a.Active = true; b.Active = true;
+            Assert.True(a.Active && b.Active);
+            a.Send("127.0.0.1", portB, Encoding.ASCII.GetBytes("udp"));
+            Assert.True(TestUtil.WaitFor(() => got != null));
+            Assert.Equal("udp", Encoding.ASCII.GetString(got));
+            Assert.Equal(portA, from.Port);
+            a.Active = false; b.Active = false;
+        }
+    }
+}
