@@ -8,7 +8,6 @@ using SOLRINIX.Bases;
 using SOLRINIX.Device;
 using System.IO;
 using System.Runtime.InteropServices;
-using SOLRINIX.Bases.Controls;
 
 namespace NetConfig
 {
