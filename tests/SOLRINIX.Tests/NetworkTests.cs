@@ -128,5 +128,14 @@ namespace SOLRINIX.Tests
             Assert.Equal(portA, from.Port);
             a.Active = false; b.Active = false;
         }
+
+        [Fact]
+        public void NetworkExampleExchangesLines()
+        {
+            string exe = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "NetworkExample.exe");
+            int port = TestUtil.FreePort();
+            while (port > 65000) port = TestUtil.FreePort();
+            Assert.Equal(0, System.AppDomain.CurrentDomain.ExecuteAssembly(exe, new[] { port.ToString() }));
+        }
     }
 }
