@@ -5,7 +5,7 @@
  * type. The handlers copy each control's parameters into the public fields and pick the next step.
  * Any step number above 2 closes the form with OK, so callers read WPub, WSTA and WAP afterwards.
  */
-using SOLRINIX.WifiBase;
+using SOLRINIX.Device;
 using System;
 using System.Windows.Forms;
 
