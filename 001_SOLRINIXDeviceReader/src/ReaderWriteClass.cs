@@ -140,10 +140,7 @@ namespace SOLRINIX.Device.Reader
                         // address. A reply shorter than 34 characters makes Substring throw, and
                         // an address that is not a number makes Convert.ToInt32 throw.
                         deviceInfo = System.Text.Encoding.ASCII.GetString(Data.Payload, 0, (int)Data.Length);
-                        mADRcp.Mode = deviceInfo.Substring(18, 1); 
-                        mADRcp.Version = deviceInfo.Substring(19, 5);
-                        mADRcp.Address = Convert.ToInt32(deviceInfo.Substring(29, 5));
-                        Mode = mADRcp.Mode.Substring(0, 1);
+                        Mode = deviceInfo.Substring(18, 1);
                         //串口处理读取到数据才会触发，先关闭再启用
                         mADRcp.RxRspParsed -= new EventHandler<ProtocolEventArg>(mRxRspEventReceived); 
                         switch (Mode)
@@ -158,6 +155,9 @@ namespace SOLRINIX.Device.Reader
                                 mADRcp = new Passive.PassiveRcp(mADSio);
                                 break;
                         }
+                        mADRcp.Mode = deviceInfo.Substring(18, 1); 
+                        mADRcp.Version = deviceInfo.Substring(19, 5);
+                        mADRcp.Address = Convert.ToInt32(deviceInfo.Substring(29, 5));
                         mADRcp.RxRspParsed += new EventHandler<ProtocolEventArg>(mRxRspEventReceived); 
                     }
                     break;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SOLRINIX.Resources.Strings;
 namespace SOLRINIX.Device.Reader.Active
 {
     public class ADataManage
@@ -69,6 +68,7 @@ namespace SOLRINIX.Device.Reader.Active
                     {
                         break;
                     }
+                    cmdInfo = new CommandParameters();
                     cmdInfo.Address = Convert.ToInt32(iData[1] + (iData[2] * 256));
                     cmdInfo.CID = Convert.ToInt32(iData[3]) + Convert.ToInt32(iData[4]) * 256;
                     cmdInfo.CID1 = Convert.ToInt32(iData[3]);

@@ -1,4 +1,3 @@
-using SOLRINIX.Resources.Strings;
 namespace SOLRINIX.Device.Reader.Active
 {
     public class ActiveCommand

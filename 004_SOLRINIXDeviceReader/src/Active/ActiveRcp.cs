@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO.Ports;
-using SOLRINIX.Resources.Strings;
+using SOLRINIX.Device.Reader.Passive;
 
 namespace SOLRINIX.Device.Reader.Active
 {
@@ -448,7 +448,7 @@ namespace SOLRINIX.Device.Reader.Active
 
         public override byte[] BuildCmdPacketByte(int nAddr, byte nMsg, byte nCmd, byte[] ArgByte)
         {
-            return base.BuildCmdPacketByte((byte)SOI_SEND, (int)this.Address, nMsg, nCmd, ArgByte);
+            return base.BuildCmdPacketByte((byte)SOI_SEND, nAddr, nMsg, nCmd, ArgByte);
         }
 
         public override void DealPacketByte(ByteEventArg e)

@@ -198,7 +198,7 @@ namespace SOLRINIX.Device.Reader.Passive
         /// <returns>true/false</returns>
         public static bool ExitProgarm(ADRcp adr)
         {
-            return adr.mSio.Send("ExitProgram");
+            return adr.Sio.Send("ExitProgram");
         }
 
         /// <summary>

@@ -4,12 +4,13 @@ namespace SOLRINIX.Device.Reader.Phychips
 
     using System;
     using SOLRINIX.Device.Reader;
+    using SOLRINIX.Device.Reader.Passive;
     #endregion
 
     /// <summary>
     /// Phychips芯片的读写器协议命令类
     /// </summary>
-    public class PhychipsRcp : LansaRex
+    public class PhychipsRcp : ADRcp
     {
         #region public
 
@@ -189,7 +190,7 @@ namespace SOLRINIX.Device.Reader.Phychips
         /// 使用数据收发对象构造协议命令对象
         /// </summary>
         /// <param name="sio">数据收发对象</param>
-        public PhychipsRcp(MeldaVex sio)
+        public PhychipsRcp(ADSio sio)
         {
             this.Sio = sio;
         }
