@@ -4,7 +4,7 @@
  * links reach it through a pty that socat links to that port. Reader.cs holds the frames it answers.
  *
  *   mono ReaderStub.exe PORT [MODE [VERSION [ADDRESS]]]      e.g. ReaderStub.exe 47100 P V1.00 1
- *   socat pty,link=/tmp/reader0,raw,echo=0,wait-slave tcp:127.0.0.1:47100
+ *   socat pty,link=/tmp/reader0,raw,echo=0 tcp:127.0.0.1:47100
  */
 using System;
 using System.Collections.Generic;
