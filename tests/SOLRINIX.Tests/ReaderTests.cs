@@ -182,7 +182,11 @@ namespace SOLRINIX.Tests
                 Assert.True(ReaderWriteClass.Connect());
                 Assert.IsType<ADUsb>(ReaderWriteClass.mADSio);
                 Assert.Equal("V3.10", ReaderWriteClass.mADRcp.Version);
+                ReaderWriteClass.DisConnect();
             }
+            IniSettings.Communication = IniSettings.CommType.Serial;
+            IniSettings.PortName = "/tmp/no-such-reader";
+            Assert.False(ReaderWriteClass.Connect());
         }
 
         [Fact]
