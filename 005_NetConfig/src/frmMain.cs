@@ -8,6 +8,7 @@ using SOLRINIX.Bases;
 using SOLRINIX.Device;
 using System.IO;
 using System.Runtime.InteropServices;
+using SOLRINIX.Bases.Controls;
 
 namespace NetConfig
 {
