@@ -75,7 +75,7 @@ namespace SOLRINIX.Network
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine(ex.Message);
+                    if (mActive) Console.WriteLine(ex.Message);
                 }
             }
         }

@@ -24,6 +24,8 @@ namespace SOLRINIX.Tests
 
         public NetConfigTests()
         {
+            IniSettings.FileName = Path.GetTempFileName();
+            form = new frmMain();
             NetBroadcast.Address = "127.255.255.255";
             NetBroadcast.Port = TestUtil.FreePort();
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetModule.exe");
@@ -32,8 +34,6 @@ namespace SOLRINIX.Tests
             psi.RedirectStandardOutput = true;
             stub = Process.Start(psi);
             stub.StandardOutput.ReadLine();
-            IniSettings.FileName = Path.GetTempFileName();
-            form = new frmMain();
         }
 
         public void Dispose()
