@@ -246,7 +246,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             int Fcount = Communication(cmd, ref rcv);
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.ADDRESS, AConstClass.COMM_SET);
 
-            if (Fcount == 0) oData = rcv[5] * rcv[5];
+            if (Fcount == 0) oData = rcv[6] + rcv[7] * 256;
             return Fcount;
         }
         /// <summary>
@@ -434,11 +434,12 @@ namespace SOLRINIX.Device.Reader.Comm.A20
 
         public int GetCardSingle(ref CardParameters oCardParameters)
         {
-            byte[] data = new byte[1];
-            int fc = GetCardSingle(ref data);
+            byte[] rcv = new byte[1];
+            int fc = Communication(ACommand.GetCardSingle(mAddress), ref rcv);
+            fc = CheckRecvData(fc, ref rcv, AConstClass.CARDCODE, AConstClass.COMM_GET);
             if (fc == 0)
             {
-                List<byte> fdata = new List<byte>(data);
+                List<byte> fdata = new List<byte>(rcv);
                 List<CardParameters> cps = new List<CardParameters>();
                 if (ReadInformation.Ver < 23)
                 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using SOLRINIX.Device.Reader.Comm.TCP;
 
 namespace SOLRINIX.Device.Reader.Comm.P20
 {
@@ -65,9 +64,9 @@ namespace SOLRINIX.Device.Reader.Comm.P20
                         Address = info.Address,
                         Type = info.CID1,
                         Count = info.Count,
-                        Length = info.Length,
+                        Length = info.DataLength - 1,
                         Antenna = info.DataBytes[0],
-                        DataBytes = ByteBuilder.GetData(info.DataBytes, 1, info.Length)
+                        DataBytes = ByteBuilder.GetData(info.DataBytes, 1, info.DataLength - 1)
                     };
                     this.CardReceived(this, new CardReceivedEventArgs(cardInfo));
                 }
@@ -121,7 +120,10 @@ namespace SOLRINIX.Device.Reader.Comm.P20
             if (ret != 0)
                 return ret;
             else if (rData.Length >= 6 && rData[5] > 0 && rData[3] == 0x82)
+            {
+                rcvData = ByteBuilder.GetData(rData, 6, rData[5] - 1);
                 return 0;
+            }
             else
                 return 1;
         }
@@ -203,7 +205,10 @@ namespace SOLRINIX.Device.Reader.Comm.P20
             if (Rtn != 0)
                 return Rtn;
             else if (rData.Length >= 6 && rData[5] > 0 && rData[3] == 0x01)
+            {
+                oData = ByteBuilder.GetData(rData, 7, rData[5] - 2);
                 return 0;
+            }
             else
                 return 1;
         }
@@ -230,7 +235,10 @@ namespace SOLRINIX.Device.Reader.Comm.P20
             if (ret != 0)
                 return ret;
             else if (rcvData.Length >= 6 && rcvData[5] > 0 && rcvData[3] == 0x11)
+            {
+                oData = rcvData;
                 return 0;
+            }
             else
                 return 1;
         }
@@ -257,7 +265,10 @@ namespace SOLRINIX.Device.Reader.Comm.P20
             if (ret != 0)
                 return ret;
             else if (rcvData.Length >= 6 && rcvData[5] > 0 && rcvData[3] == 0x02)
+            {
+                oData = ByteBuilder.GetData(rcvData, 7, rcvData[5] - 2);
                 return 0;
+            }
             else
                 return 1;
         }
@@ -288,7 +299,10 @@ namespace SOLRINIX.Device.Reader.Comm.P20
             if (ret != 0)
                 return ret;
             else if (rcvData.Length >= 6 && rcvData[5] > 0 && rcvData[3] == 0x01)
+            {
+                oData = ByteBuilder.GetData(rcvData, 7, rcvData[5] - 2);
                 return 0;
+            }
             else
                 return 1;
         }
@@ -314,7 +328,10 @@ namespace SOLRINIX.Device.Reader.Comm.P20
             if (ret != 0)
                 return ret;
             else if (rcvData.Length >= 6 && rcvData[5] > 0 && rcvData[3] == 0x02)
+            {
+                oData = ByteBuilder.GetData(rcvData, 7, rcvData[5] - 2);
                 return 0;
+            }
             else
                 return 1;
         }

@@ -33,6 +33,8 @@ namespace SOLRINIX.Device.Reader.Comm.P20
                     }
                     if (inputBuffer.Count < 6)
                         break;
+                    bool found = false;
+                    _cmdInfo = new CommandParameters();
                     _cmdInfo.Address = Convert.ToInt32((inputBuffer[1] + (inputBuffer[2] * 256)));
                     _cmdInfo.CID = Convert.ToInt32(inputBuffer[3] + (inputBuffer[4] * 256));
                     _cmdInfo.CID1 = Convert.ToInt32(inputBuffer[3]);
@@ -49,7 +51,7 @@ namespace SOLRINIX.Device.Reader.Comm.P20
                             break;
                         _cmdInfo.DataBytes = ByteBuilder.GetData(inputBuffer, 6, _cmdInfo.DataLength);
 
-                        retVal = true;
+                        found = retVal = true;
                     }
                     else if ((_cmdInfo.CID == GET_6B) | (_cmdInfo.CID == SET_6B) | (_cmdInfo.CID == GET_6C) | (_cmdInfo.CID == SET_6C) && (_cmdInfo.RTN > 0))//只有识别才会返回数据
                     {
@@ -59,9 +61,9 @@ namespace SOLRINIX.Device.Reader.Comm.P20
                             break;
                         _cmdInfo.DataBytes = ByteBuilder.GetData(inputBuffer, 6, _cmdInfo.DataLength);
 
-                        retVal = true;
+                        found = retVal = true;
                     }
-                    if (retVal && this.CommandReceived != null)
+                    if (found && this.CommandReceived != null)
                         this.CommandReceived(this, new CommandReceivedEventArgs(_cmdInfo));
                     inputBuffer.RemoveRange(0, 6 + _cmdInfo.DataLength);
                 }
