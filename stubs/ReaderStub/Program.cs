@@ -1,9 +1,10 @@
 /*
  * Stand-in for the UHF RFID reader (passive "P", active "A" or Phychips "R" mode) that the reader
  * part talks to. It serves the reader's frames on 127.0.0.1 at the port given; the serial and USB
- * links reach it through a pty that socat links to that port. Reader.cs holds the frames it answers.
+ * links reach it through a pty that socat links to that port. Reader.cs holds the frames it answers,
+ * Reader.Comm.cs those of the Comm classes (mode P20, and --report MS for unasked card reports).
  *
- *   mono ReaderStub.exe PORT [MODE [VERSION [ADDRESS]]]      e.g. ReaderStub.exe 47100 P V1.00 1
+ *   mono ReaderStub.exe PORT [MODE [VERSION [ADDRESS]]] [--report MS]      e.g. ReaderStub.exe 47100 P V1.00 1
  *   socat pty,link=/tmp/reader0,raw,echo=0,wait-slave tcp:127.0.0.1:47100
  */
 using System;
@@ -18,6 +19,7 @@ namespace ReaderStub
     {
         static void Main(string[] args)
         {
+            args = Reader.Options(args);
             if (args.Length < 1)
             {
                 Console.WriteLine("usage: ReaderStub.exe PORT [MODE P|A|R [VERSION [ADDRESS]]]");
@@ -48,13 +50,14 @@ namespace ReaderStub
             try
             {
                 NetworkStream stream = client.GetStream();
+                reader.StartReports(stream);
                 int n;
                 while ((n = stream.Read(data, 0, data.Length)) > 0)
                 {
                     for (int i = 0; i < n; i++) buffer.Add(data[i]);
-                    foreach (byte[] reply in reader.Input(buffer))
+                    foreach (byte[] reply in reader.CommInput(buffer))
                     {
-                        stream.Write(reply, 0, reply.Length);
+                        lock (stream) stream.Write(reply, 0, reply.Length);
                     }
                 }
             }
