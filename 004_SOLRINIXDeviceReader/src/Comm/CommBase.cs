@@ -79,7 +79,7 @@ namespace SOLRINIX.Device.Reader.Comm
         readonly object mCallLock = new object();
         readonly object mBufLock = new object();
         List<byte> mCallBuffer;
-        CommState mState = CommState.DISCONNECT;
+        volatile CommState mState = CommState.DISCONNECT;
 
         /// <summary>
         /// 连接：host 为 IP 时用网络(port 为端口)，否则为串口名(port 为波特率)
