@@ -5,7 +5,7 @@
  * Reader.Comm.cs those of the Comm classes (mode P20, and --report MS for unasked card reports).
  *
  *   mono ReaderStub.exe PORT [MODE [VERSION [ADDRESS]]] [--report MS]      e.g. ReaderStub.exe 47100 P V1.00 1
- *   socat pty,link=/tmp/reader0,raw,echo=0,wait-slave tcp:127.0.0.1:47100
+ *   socat pty,link=/tmp/reader0,raw,echo=0 tcp:127.0.0.1:47100
  */
 using System;
 using System.Collections.Generic;
