@@ -1,7 +1,7 @@
 /*
  * Example: the reader's Comm layer. Connects AComm (A20), P20 PComm and P30 PComm each to a stand-in
- * reader, makes a few calls and waits for the cards it reports unasked. Each argument is a TCP port on
- * 127.0.0.1 or a serial port name (9600 baud): CommExample.exe A20 P20 P30
+ * reader, makes a few calls and waits for the cards it reports unasked. The arguments are the stand-ins'
+ * TCP ports on 127.0.0.1: CommExample.exe A20_PORT P20_PORT P30_PORT
  */
 using System;
 using System.Collections.Generic;
@@ -17,11 +17,9 @@ namespace CommExample
 {
     class Program
     {
-        static void Connect(CommBase comm, string target)
+        static void Connect(CommBase comm, string port)
         {
-            int port;
-            bool ok = int.TryParse(target, out port) ? comm.Connect("127.0.0.1", port) : comm.Connect(target, 9600);
-            Console.WriteLine("{0} connect {1}: {2}", comm.GetType().FullName, target, ok);
+            Console.WriteLine("{0} connect {1}: {2}", comm.GetType().FullName, port, comm.Connect("127.0.0.1", int.Parse(port)));
         }
 
         static string Hex(byte[] data)
@@ -33,7 +31,7 @@ namespace CommExample
         {
             if (args.Length < 3)
             {
-                Console.WriteLine("usage: CommExample.exe A20_TARGET P20_TARGET P30_TARGET (TCP port on 127.0.0.1 or serial port)");
+                Console.WriteLine("usage: CommExample.exe A20_PORT P20_PORT P30_PORT");
                 return;
             }
             AComm a = new AComm();
