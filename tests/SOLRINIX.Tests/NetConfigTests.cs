@@ -28,12 +28,7 @@ namespace SOLRINIX.Tests
             form = new frmMain();
             NetBroadcast.Address = "127.255.255.255";
             NetBroadcast.Port = TestUtil.FreePort();
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetModule.exe");
-            ProcessStartInfo psi = new ProcessStartInfo("mono", exe + " " + NetBroadcast.Port + " 127.0.0.11,5E45A26C3001,AD-WIFI 127.0.0.12,5E45A26C3002,AD-NET-DEV");
-            psi.UseShellExecute = false;
-            psi.RedirectStandardOutput = true;
-            stub = Process.Start(psi);
-            stub.StandardOutput.ReadLine();
+            stub = TestUtil.StartStub("NetModule.exe", NetBroadcast.Port + " 127.0.0.11,5E45A26C3001,AD-WIFI 127.0.0.12,5E45A26C3002,AD-NET-DEV");
         }
 
         public void Dispose()

@@ -29,24 +29,15 @@ namespace SOLRINIX.Tests
 
             public StandIn(string mode, string version = "V1.00", int address = 1)
             {
-                string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ReaderStub.exe");
-                Start("mono", exe + " " + Port + " " + mode + " " + version + " " + address).StandardOutput.ReadLine();
+                procs.Add(TestUtil.StartStub("ReaderStub.exe", Port + " " + mode + " " + version + " " + address));
             }
 
             public string Pty(string link)
             {
-                Start("socat", "pty,link=" + link + ",raw,echo=0 tcp:127.0.0.1:" + Port);
+                procs.Add(TestUtil.Start("socat", "pty,link=" + link + ",raw,echo=0 tcp:127.0.0.1:" + Port));
                 links.Add(link);
                 Assert.True(TestUtil.WaitFor(() => File.Exists(link)));
                 return link;
-            }
-
-            Process Start(string file, string args)
-            {
-                var info = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true };
-                Process p = Process.Start(info);
-                procs.Add(p);
-                return p;
             }
 
             public void Dispose()

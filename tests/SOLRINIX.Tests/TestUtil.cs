@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -15,6 +17,20 @@ namespace SOLRINIX.Tests
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return port;
+        }
+
+        /// <summary>Starts a program with its output read by the test.</summary>
+        public static Process Start(string file, string args)
+        {
+            return Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true });
+        }
+
+        /// <summary>Starts a stand-in from the tests' folder under mono and waits for the line it prints once listening.</summary>
+        public static Process StartStub(string exe, string args)
+        {
+            Process p = Start("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + args);
+            p.StandardOutput.ReadLine();
+            return p;
         }
 
         /// <summary>Waits up to 5 s for a condition.</summary>
