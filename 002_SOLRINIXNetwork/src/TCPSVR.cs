@@ -21,7 +21,6 @@ namespace SOLRINIX.Network
         private ushort _port;
 		private ushort _maxclient;
 		private bool   _isrun;
-		private byte[] _recvdatabuffer;		
 		private Socket _svrsock;
 		private Hashtable _sessiontable;
 		private ushort _clientcount;
@@ -76,7 +75,6 @@ namespace SOLRINIX.Network
 			if(_isrun) throw new ApplicationException("tcpsvr已在运行.");
 
 			_sessiontable = new Hashtable(_maxclient);
-			_recvdatabuffer = new byte[defaultbuffersize];
 			_svrsock = new Socket(AddressFamily.InterNetwork,SocketType.Stream,ProtocolType.Tcp);
 			IPEndPoint iep = new IPEndPoint(IPAddress.Any , _port);
 			_svrsock.Bind(iep);         //把服务器的端口号和本地IP绑定,用来服务监听客户端连接服务器端口..
@@ -226,8 +224,10 @@ namespace SOLRINIX.Network
                     //计算出总的连接到本SVR里面去的客户端的连接数的个数
                     _clientcount++;
                     //BeginRecive...进行异步处理过程....
-                    client.BeginReceive(_recvdatabuffer, 0, _recvdatabuffer.Length, SocketFlags.None,
-                                          new AsyncCallback(receivedata), client);//传递当前指向的客户端Socket通讯通道...receivedata...当数据报文到达时...
+                    //每个客户端使用自己的接收缓冲区,随异步接收一起传递...
+                    byte[] recvbuffer = new byte[defaultbuffersize];
+                    client.BeginReceive(recvbuffer, 0, recvbuffer.Length, SocketFlags.None,
+                                          new AsyncCallback(receivedata), new object[] { client, recvbuffer });//传递当前指向的客户端Socket通讯通道...receivedata...当数据报文到达时...
                     //如果有自定义的事件发送函数的话..也发射连接成功的事件...
                     if (ConnectedReceived != null || NetEvent != null)
                     {
@@ -251,7 +251,9 @@ namespace SOLRINIX.Network
 		//当客户端数据报文到达服务器时被触发调用时,用中断方法来实现异步回调相关的事件执行器..
 		protected virtual void receivedata(IAsyncResult iar)
 		{
-			Socket client = (Socket)iar.AsyncState;
+			object[] state = (object[])iar.AsyncState;
+			Socket client = (Socket)state[0];
+			byte[] recvbuffer = (byte[])state[1];
 			Session recvdataclient;
             int datagramlen;
             List<byte> databytes;
@@ -270,7 +272,7 @@ namespace SOLRINIX.Network
 				readindex = 0;
 				while(readindex < datagramlen)
 				{
-                    databytes.Add(_recvdatabuffer[readindex++]);
+                    databytes.Add(recvbuffer[readindex++]);
 				}
                 //如果有自定义的事件发送函数的话..接受基于TCP的字节化的数据传输通道数据..
                 if (DataReceived != null || NetEvent != null)
@@ -290,8 +292,8 @@ namespace SOLRINIX.Network
                     if (NetEvent != null)
                         NetEvent(this, new NetEventArgs(nextclient, NetState.Received));
                 }
-                client.BeginReceive(_recvdatabuffer, 0, _recvdatabuffer.Length,
-                                      SocketFlags.None, new AsyncCallback(receivedata), client);
+                client.BeginReceive(recvbuffer, 0, recvbuffer.Length,
+                                      SocketFlags.None, new AsyncCallback(receivedata), state);
             }
             catch(SocketException exp)
             {

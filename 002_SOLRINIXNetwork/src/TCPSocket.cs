@@ -333,15 +333,16 @@ namespace SOLRINIX.Network
                 }
 
 
-                // UnPack runs once per reception, so each call raises at most one DataReceived
-                // event. Example: 3 carried-over bytes plus 5 new bytes give an 8-byte tempData to
-                // unpack.
-                if (new DatagramPack().UnPack(ref tempData, ref packData))
+                // UnPack runs until no complete message is left, raising one DataReceived event per
+                // message, in order. Example: 3 carried-over bytes plus 5 new bytes give an 8-byte
+                // tempData to unpack.
+                while (new DatagramPack().UnPack(ref tempData, ref packData))
                 {
                     if (DataReceived != null)
                     {
                         DataReceived(session.ClientSocket.RemoteEndPoint as IPEndPoint, packData.ToArray());
                     }
+                    packData = new List<byte>();
                 }
                 // Whatever UnPack leaves in tempData becomes the stored buffer, so the next call
                 // for this session starts from those bytes.

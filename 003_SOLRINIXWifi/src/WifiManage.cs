@@ -63,6 +63,7 @@ namespace SOLRINIX.Wifi
               
                // initializes WlanClient
                WlanClient client = new WlanClient();
+               ssids.Clear();//只保留本次扫描到的信号
 
                foreach (WlanClient.WlanInterface wlanInterface in client.Interfaces)
                {
@@ -205,6 +206,8 @@ namespace SOLRINIX.Wifi
               "</WLANProfile>",
               ss, hex_name, networkAuth, networkEncry, NetworkKey);
 
+              if (ssidTemp.wlanInterface != null)//先取下上次挂上的连接提示,一次连接只提示一次
+                  ssidTemp.wlanInterface.WlanConnectionNotification -= new WlanClient.WlanInterface.WlanConnectionNotificationEventHandler(wlanInterface_WlanConnectionNotification);
               ssidTemp = ssid;
               ssid.wlanInterface.WlanConnectionNotification += new WlanClient.WlanInterface.WlanConnectionNotificationEventHandler(wlanInterface_WlanConnectionNotification);
               ssid.wlanInterface.SetProfile(Wlan.WlanProfileFlags.AllUser, profileXml, true);

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using SOLRINIX.Network;
 using Xunit;
 
@@ -42,6 +43,38 @@ namespace SOLRINIX.Tests
             client.Active = false;
             Assert.True(TestUtil.WaitFor(() => { lock (states) return states.Contains(NetState.DisConnected); }));
             Assert.Equal(new[] { NetState.Listen, NetState.Connected, NetState.DisConnected }, states.ToArray());
+
+            // Two clients send different lines at the same moment: each line arrives once, under its own sender.
+            lock (serverData) serverData.Clear();
+            TcpClient[] senders = { new TcpClient("127.0.0.1", port), new TcpClient("127.0.0.1", port) };
+            var expected = new Dictionary<int, string>();
+            for (int round = 0; round < 5; round++)
+            {
+                var go = new ManualResetEvent(false);
+                Thread[] threads = senders.Select((c, i) => new Thread(() =>
+                {
+                    byte[] line = Encoding.ASCII.GetBytes((i == 0 ? "alpha" : "bravo-bravo") + round + "\n");
+                    go.WaitOne();
+                    c.GetStream().Write(line, 0, line.Length);
+                })).ToArray();
+                foreach (Thread t in threads) t.Start();
+                go.Set();
+                foreach (Thread t in threads) t.Join();
+                for (int i = 0; i < 2; i++)
+                {
+                    int key = ((IPEndPoint)senders[i].Client.LocalEndPoint).Port;
+                    expected[key] = (expected.ContainsKey(key) ? expected[key] : "") + (i == 0 ? "alpha" : "bravo-bravo") + round + "\n";
+                }
+                int total = expected.Values.Sum(v => v.Length);
+                Assert.True(TestUtil.WaitFor(() => { lock (serverData) return serverData.Sum(d => d.Value.Length) >= total; }));
+            }
+            Thread.Sleep(200);
+            lock (serverData)
+            {
+                foreach (KeyValuePair<int, string> e in expected)
+                    Assert.Equal(e.Value, string.Concat(serverData.Where(d => d.Key.Port == e.Key).Select(d => Encoding.ASCII.GetString(d.Value))));
+            }
+            foreach (TcpClient c in senders) c.Close();
             server.Active = false;
         }
 
@@ -60,7 +93,7 @@ namespace SOLRINIX.Tests
         }
 
         [Fact]
-        public void PackedMessageSplitOverTwoReceptionsIsDeliveredOnce()
+        public void PackedMessagesAreDeliveredWholeOnceInOrder()
         {
             int port = TestUtil.FreePort();
             var received = new List<byte[]>();
@@ -79,18 +112,33 @@ namespace SOLRINIX.Tests
                 System.Threading.Thread.Sleep(200);
                 s.Write(framed.ToArray(), 7, framed.Count - 7);
                 Assert.True(TestUtil.WaitFor(() => received.Count > 0));
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
+                Assert.Single(received);
+                Assert.Equal("hello world", Encoding.ASCII.GetString(received[0]));
+
+                // Several messages in one reception are each delivered whole, once, in order.
+                var three = new List<byte>();
+                for (int n = 1; n <= 3; n++)
+                {
+                    var one = new List<byte>();
+                    new DatagramPack().Pack(Enumerable.Repeat((byte)n, n * 1000).ToList(), ref one);
+                    three.AddRange(one);
+                }
+                s.Write(three.ToArray(), 0, three.Count);
+                Assert.True(TestUtil.WaitFor(() => received.Count >= 4));
+                Thread.Sleep(200);
+                Assert.Equal(new[] { 1000, 2000, 3000 }, received.Skip(1).Select(m => m.Length));
+                Assert.Equal(new byte[] { 1, 2, 3 }, received.Skip(1).Select(m => m[0]));
+                Assert.All(received.Skip(1), m => Assert.All(m, b => Assert.Equal(m[0], b)));
             }
-            Assert.Single(received);
-            Assert.Equal("hello world", Encoding.ASCII.GetString(received[0]));
 
             // A packed client sends a frame that the packed server unpacks.
             TCPSocket client = new TCPSocket();
             client.Init("127.0.0.1", port, false, true);
             client.Active = true;
             client.Send("127.0.0.1", port, Encoding.ASCII.GetBytes("second"));
-            Assert.True(TestUtil.WaitFor(() => received.Count == 2));
-            Assert.Equal("second", Encoding.ASCII.GetString(received[1]));
+            Assert.True(TestUtil.WaitFor(() => received.Count == 5));
+            Assert.Equal("second", Encoding.ASCII.GetString(received[4]));
             client.Active = false;
             server.Active = false;
         }

@@ -93,16 +93,16 @@ namespace SOLRINIX.Tests
             WifiManage wm = new WifiManage();
             wm.ScanSSID();
             Assert.Equal(new[] { "Office:80", "Guest:35" }, wm.ssids.Select(s => s.SSID + ":" + s.wlanSignalQuality));
+            wm.ScanSSID();
+            Assert.Equal(new[] { "Office", "Guest" }, wm.ssids.Select(s => s.SSID));
         }
 
         /// <summary>
-        /// Connects through a fresh scan and returns the texts of the message boxes shown meanwhile.
+        /// Connects through the scan's first network and returns the texts of the message boxes shown meanwhile.
         /// </summary>
-        private static List<string> Connect(string name, string auth, string encry, string key)
+        private static List<string> Connect(WifiManage wm, string name, string auth, string encry, string key)
         {
             List<string> shown = new List<string>();
-            WifiManage wm = new WifiManage();
-            wm.ScanSSID();
             using (Timer t = new Timer { Interval = 50 })
             {
                 t.Tick += (s, e) =>
@@ -123,9 +123,13 @@ namespace SOLRINIX.Tests
         public void ConnectSendsProfileAndShowsAdapterOnlyOnCompletion()
         {
             string lo = NetworkInterface.GetAllNetworkInterfaces().First(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback).Description;
-            Assert.StartsWith(lo + Environment.NewLine + "Loopback", Connect("Office", "WPA2PSK", "AES", "office-key").Single());
-            Assert.Single(Connect("Guest", "OPEN", "NONE", ""));
-            Assert.Empty(Connect("Faraway", "OPEN", "NONE", ""));
+            WifiManage wm = new WifiManage();
+            wm.ScanSSID();
+            Assert.StartsWith(lo + Environment.NewLine + "Loopback", Connect(wm, "Office", "WPA2PSK", "AES", "office-key").Single());
+            Assert.Empty(Connect(wm, "Faraway", "OPEN", "NONE", ""));
+            // Each completed join shows one box, however many joins came before.
+            Assert.Single(Connect(wm, "Guest", "OPEN", "NONE", ""));
+            Assert.Single(Connect(wm, "Office", "WPA2PSK", "AES", "office-key"));
             ManagedWifi.WlanClient.WlanInterface wlan = new ManagedWifi.WlanClient().Interfaces[0];
             Assert.Contains("<keyMaterial>office-key</keyMaterial>", wlan.GetProfileXml("Office"));
             Assert.Contains("<authentication>open</authentication>", wlan.GetProfileXml("Guest"));
