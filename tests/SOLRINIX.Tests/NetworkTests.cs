@@ -47,32 +47,30 @@ namespace SOLRINIX.Tests
             // Two clients send different lines at the same moment: each line arrives once, under its own sender.
             lock (serverData) serverData.Clear();
             TcpClient[] senders = { new TcpClient("127.0.0.1", port), new TcpClient("127.0.0.1", port) };
-            var expected = new Dictionary<int, string>();
+            int[] ports = senders.Select(c => ((IPEndPoint)c.Client.LocalEndPoint).Port).ToArray();
+            string[] expected = { "", "" };
             for (int round = 0; round < 5; round++)
             {
+                string[] lines = { "alpha" + round + "\n", "bravo-bravo" + round + "\n" };
                 var go = new ManualResetEvent(false);
                 Thread[] threads = senders.Select((c, i) => new Thread(() =>
                 {
-                    byte[] line = Encoding.ASCII.GetBytes((i == 0 ? "alpha" : "bravo-bravo") + round + "\n");
+                    byte[] line = Encoding.ASCII.GetBytes(lines[i]);
                     go.WaitOne();
                     c.GetStream().Write(line, 0, line.Length);
                 })).ToArray();
                 foreach (Thread t in threads) t.Start();
                 go.Set();
                 foreach (Thread t in threads) t.Join();
-                for (int i = 0; i < 2; i++)
-                {
-                    int key = ((IPEndPoint)senders[i].Client.LocalEndPoint).Port;
-                    expected[key] = (expected.ContainsKey(key) ? expected[key] : "") + (i == 0 ? "alpha" : "bravo-bravo") + round + "\n";
-                }
-                int total = expected.Values.Sum(v => v.Length);
+                for (int i = 0; i < 2; i++) expected[i] += lines[i];
+                int total = expected.Sum(v => v.Length);
                 Assert.True(TestUtil.WaitFor(() => { lock (serverData) return serverData.Sum(d => d.Value.Length) >= total; }));
             }
             Thread.Sleep(200);
             lock (serverData)
             {
-                foreach (KeyValuePair<int, string> e in expected)
-                    Assert.Equal(e.Value, string.Concat(serverData.Where(d => d.Key.Port == e.Key).Select(d => Encoding.ASCII.GetString(d.Value))));
+                for (int i = 0; i < 2; i++)
+                    Assert.Equal(expected[i], string.Concat(serverData.Where(d => d.Key.Port == ports[i]).Select(d => Encoding.ASCII.GetString(d.Value))));
             }
             foreach (TcpClient c in senders) c.Close();
             server.Active = false;
