@@ -15,6 +15,7 @@ namespace NetConfig
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmMain));
             this.btnBroadcast = new System.Windows.Forms.Button();
             this.btnGetInfo = new System.Windows.Forms.Button();
@@ -65,7 +66,7 @@ namespace NetConfig
             this.colip = new System.Windows.Forms.ColumnHeader();
             this.colname = new System.Windows.Forms.ColumnHeader();
             this.colmac = new System.Windows.Forms.ColumnHeader();
-            this.contextMenuStrip = new System.Windows.Forms.ContextMenuStrip();
+            this.contextMenuStrip = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.tsMenuItemClear = new System.Windows.Forms.ToolStripMenuItem();
             this.tsMenuItemCopy = new System.Windows.Forms.ToolStripMenuItem();
             this.tsMenuItemCopyAll = new System.Windows.Forms.ToolStripMenuItem();

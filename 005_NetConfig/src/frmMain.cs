@@ -438,10 +438,10 @@ namespace NetConfig
             para.RemPort = PortToBytes(this.txtRemotePort.Text.Trim());
             para.Hosts = new byte[50];
             byte[] hosts = Encoding.Default.GetBytes(this.txtHosts.Text.Trim());
-            hosts.CopyTo(para.Hosts, 0);
+            Array.Copy(hosts, para.Hosts, Math.Min(hosts.Length, para.Hosts.Length));
             para.DevName = new byte[16];
             byte[] devname = Encoding.Default.GetBytes(this.txtDevName.Text.Trim());
-            devname.CopyTo(para.DevName, 0);
+            Array.Copy(devname, para.DevName, Math.Min(devname.Length, para.DevName.Length));
             para.Tcpto = (byte)(Convert.ToInt32(this.txtTcpto.Text.Trim()));
             para.Maxsk = 1;
             return para;

@@ -310,7 +310,13 @@ namespace SOLRINIX.Device
 
         public object Clone()
         {
-            return MemberwiseClone();
+            TcpipParameters copy = (TcpipParameters)MemberwiseClone();
+            copy.IP = (byte[])IP.Clone();
+            copy.Mask = (byte[])Mask.Clone();
+            copy.GateWay = (byte[])GateWay.Clone();
+            copy.Mac = (byte[])Mac.Clone();
+            copy.RemoteIP = (byte[])RemoteIP.Clone();
+            return copy;
         }
 
     }

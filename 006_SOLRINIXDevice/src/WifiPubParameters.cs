@@ -94,7 +94,7 @@ namespace SOLRINIX.Device
             data.Add((byte)Protocol);
 
             byte[] buff = Encoding.ASCII.GetBytes(RemotePort.ToString().Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 5; i++)
             {
                 data.Add(buff[i]);
             }
@@ -104,7 +104,7 @@ namespace SOLRINIX.Device
             }
 
             buff = Encoding.ASCII.GetBytes(RemoteIP.Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 32; i++)
             {
                 data.Add(buff[i]);
             }
@@ -114,7 +114,7 @@ namespace SOLRINIX.Device
             }
 
             buff = Encoding.ASCII.GetBytes(Mac.Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 12; i++)
             {
                 data.Add(buff[i]);
             }

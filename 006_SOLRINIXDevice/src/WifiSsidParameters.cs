@@ -92,7 +92,7 @@ namespace SOLRINIX.Device
             data.Add((byte)Encry);
 
             byte[] buff = Encoding.ASCII.GetBytes(Key.Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 32; i++)
             {
                 data.Add(buff[i]);
             }
@@ -102,7 +102,7 @@ namespace SOLRINIX.Device
             }
 
             buff = Encoding.ASCII.GetBytes(SSID.Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 24; i++)
             {
                 data.Add(buff[i]);
             }
@@ -114,7 +114,7 @@ namespace SOLRINIX.Device
             data.Add((byte)DHCP);
 
             buff = Encoding.ASCII.GetBytes(Ip.Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 15; i++)
             {
                 data.Add(buff[i]);
             }
@@ -124,7 +124,7 @@ namespace SOLRINIX.Device
             }
 
             buff = Encoding.ASCII.GetBytes(Mask.Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 15; i++)
             {
                 data.Add(buff[i]);
             }
@@ -134,7 +134,7 @@ namespace SOLRINIX.Device
             }
 
             buff = Encoding.ASCII.GetBytes(Gateway.Replace("\n", "").Replace("\r", ""));
-            for (i = 0; i < buff.Length; i++)
+            for (i = 0; i < buff.Length && i < 15; i++)
             {
                 data.Add(buff[i]);
             }

@@ -142,17 +142,21 @@ namespace SOLRINIX.Tests
         }
 
         [Fact]
-        public void SetSettingsStoresTheEditedIpAndPort()
+        public void SetSettingsStoresTheEditedFieldsCutToTheirLength()
         {
             SearchAndGet();
             Get<TextBox>("txtIP").Text = "127.0.0.21";
             Get<TextBox>("txtPort").Text = "50000";
+            Get<TextBox>("txtDevName").Text = "读写器网络模块设备名";
+            Get<TextBox>("txtHosts").Text = new string('h', 60);
             Key(Keys.F4);
             Assert.True(Until(() => Text("txtRes") == "Set OK!"));
             SearchAndGet();
             Assert.Equal("127.0.0.21", List.Items[0].SubItems[1].Text);
             Assert.Equal("127.0.0.21", Text("txtIP"));
             Assert.Equal("50000", Text("txtPort"));
+            Assert.StartsWith("读写器网络", Text("txtDevName"));
+            Assert.Equal(new string('h', 50), Text("txtHosts"));
         }
 
         [Fact]

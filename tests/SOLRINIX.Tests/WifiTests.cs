@@ -52,6 +52,7 @@ namespace SOLRINIX.Tests
                 Find<Button>(f, "btnNext").PerformClick();
                 Assert.IsType<WifiAP>(f.Controls[0]);
                 Find<TextBox>(f, "txtSSID").Text = "Shop";
+                Find<TextBox>(f, "txtKey").Text = new string('k', 40);
                 Find<ComboBox>(f, "cmbChannel").SelectedIndex = 6;
                 Find<Button>(f, "btnNext").PerformClick();
                 Assert.Equal(DialogResult.OK, f.DialogResult);
@@ -63,6 +64,7 @@ namespace SOLRINIX.Tests
             Assert.Equal(6, ap.Channel);
             Assert.Equal(56, pub.ToArray().Length);
             Assert.Equal(106, ap.ToArray().Length);
+            Assert.Equal((byte)'S', ap.ToArray()[36]);
         }
 
         [Fact]
