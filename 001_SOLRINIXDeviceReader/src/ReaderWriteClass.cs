@@ -3,10 +3,10 @@
  * protocol object and subscribes to its parsed replies. Connect then builds a serial, USB or
  * network transport from the settings, attaches it and opens it. When the transport reports a
  * connection, a background thread keeps asking the reader for its information until a reply
- * arrives or sends keep failing. That reply sets the mode, version and address and swaps in a
- * protocol object that matches the mode, and every parsed reply is also raised to outside
- * listeners. Init must run before Connect, because Connect writes to the protocol object that Init
- * creates.
+ * arrives, sends keep failing or 25 requests (about 3 s) go unanswered. That reply sets the
+ * mode, version and address and swaps in a protocol object that matches the mode, and every parsed
+ * reply is also raised to outside listeners. Init must run before Connect, because Connect writes
+ * to the protocol object that Init creates.
  */
 using System;
 using System.Threading;
@@ -198,10 +198,12 @@ namespace SOLRINIX.Device.Reader
         private static void UnInitCommunication()
         {
             // Does nothing until InitCommunication has run once; after that it removes the
-            // handler, then disposes the transport and drops it.
+            // handler, then disposes the transport, waits for the information thread to end and
+            // drops the transport.
             if (!cAddNew) return;
             mADSio.StatusConnected -= new EventHandler<ConnectEventArg>(mStatusConnected);
             mADSio.Dispose();
+            if (monThread != null) monThread.Join();	//断开后线程自行退出，再置空
             mADSio = null;
             cAddNew = false;
         }
@@ -241,11 +243,12 @@ namespace SOLRINIX.Device.Reader
         private static void ThreadReadInfo()
         {
             // Polls every 20 ms while no information reply has been parsed and the transport stays
-            // connected. Only every other failed send is examined, and a successful send resets
-            // only the failure count. Starting from zero counters, the first failure raises
-            // mReadInfoDelay to 1 and the second is skipped. The third failure finds
+            // connected, at most 25 times (about 3 s). Only every other failed send is examined, and
+            // a successful send resets only the failure count. Starting from zero counters, the
+            // first failure raises mReadInfoDelay to 1 and the second is skipped. The third failure finds
             // mReadInfoDelay above 0 and ends the loop with m_IsConnected false.
-            while (!m_bAlive && mADSio.bConnected)
+            int tries = 0;
+            while (!m_bAlive && mADSio.bConnected && tries++ < 25)
             {
                 Thread.Sleep(20);
                 //读取参数

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -178,6 +180,38 @@ namespace SOLRINIX.Tests
             IniSettings.Communication = IniSettings.CommType.Serial;
             IniSettings.PortName = "/tmp/no-such-reader";
             Assert.False(ReaderWriteClass.Connect());
+        }
+
+        [Fact]
+        public void ConnectOverSerialGivesUpWhenTheReaderNeverAnswers()
+        {
+            PtySerial.Allow();
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            int port = ((IPEndPoint)silent.LocalEndpoint).Port;
+            string link = "/tmp/reader-silent-" + port;
+            Process socat = TestUtil.Start("socat", "pty,link=" + link + ",raw,echo=0 tcp:127.0.0.1:" + port);
+            // ends a Connect that would otherwise never return
+            var stop = new System.Threading.Timer(s => ReaderWriteClass.DisConnect(), null, 8000, Timeout.Infinite);
+            try
+            {
+                Assert.True(TestUtil.WaitFor(() => File.Exists(link)));
+                IniSettings.Communication = IniSettings.CommType.Serial;
+                IniSettings.PortName = link;
+                IniSettings.BaudRate = 115200;
+                ReaderWriteClass.Init();
+                Stopwatch watch = Stopwatch.StartNew();
+                Assert.False(ReaderWriteClass.Connect());
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 6000);
+            }
+            finally
+            {
+                stop.Dispose();
+                socat.Kill();
+                socat.WaitForExit(2000);
+                File.Delete(link);
+                silent.Stop();
+            }
         }
 
         [Fact]

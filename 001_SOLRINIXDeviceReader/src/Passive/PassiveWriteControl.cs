@@ -159,12 +159,14 @@ namespace SOLRINIX.Device.Reader.Passive
                 return;
             }
             // Clearing the label and pumping messages lets it repaint empty before the thread
-            // sleeps; the final status is set only by ParseRsp when the reply arrives.
+            // sleeps; the final status is set by ParseRsp when the reply arrives, or here when the
+            // command cannot be sent.
             lblWriteVehicleSymbol.Text = "";
             Application.DoEvents();
             System.Threading.Thread.Sleep(20);
             if (!this.ADRcp.SendBytePkt(PassiveRcp.Write6C(this.ADRcp.Address, Convert.ToByte(0x01), Convert.ToByte(0x02), Convert.ToByte(iData.Length), iData)))
             {
+                lblWriteVehicleSymbol.Text = "写号码失败!";
             }
             System.Threading.Thread.Sleep(20);	//必须等待1帧以上
         }
@@ -175,13 +177,14 @@ namespace SOLRINIX.Device.Reader.Passive
         private void btnReadCardNo_Click(object sender, EventArgs e)
         {
             // The label is cleared and repainted, then a read request is sent; the number is
-            // filled in later by ParseRsp.
+            // filled in later by ParseRsp, and a request that cannot be sent is shown on the label.
             lblWriteVehicleSymbol.Text = "";
             Application.DoEvents();
             System.Threading.Thread.Sleep(20);	//必须等待1帧以上
             //读取电子标签信息
             if (!this.ADRcp.SendBytePkt(PassiveRcp.Read6C(this.ADRcp.Address, Convert.ToByte(0x01), Convert.ToByte(0x02), Convert.ToByte(12))))
             {
+                lblWriteVehicleSymbol.Text = "读号码失败!";
             }
             System.Threading.Thread.Sleep(20);	//必须等待1帧以上
         }
@@ -192,10 +195,11 @@ namespace SOLRINIX.Device.Reader.Passive
         /// </summary>
         private void SecretCard()
         {
-            // Sends the lock command for the tag at ADRcp.Address; the outcome is shown only by
-            // the 0x30 branch of ParseRsp, as a message box.
+            // Sends the lock command for the tag at ADRcp.Address; the outcome is shown by the 0x30
+            // branch of ParseRsp, or here when the command cannot be sent, as a message box.
             if (!this.ADRcp.SendBytePkt(PassiveRcp.SetSecret(this.ADRcp.Address)))
             {
+                MessageBox.Show("加密失败,按F8重新加密!");
             }
         }
 
