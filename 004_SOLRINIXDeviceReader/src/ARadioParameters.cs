@@ -208,7 +208,13 @@ namespace SOLRINIX.Device.Reader
 
         public object Clone()
         {
-            return this.MemberwiseClone();
+            ARadioParameters copy = (ARadioParameters)this.MemberwiseClone();
+            copy.ID = (byte[])ID.Clone();
+            copy.HopValue = (byte[])HopValue.Clone();
+            copy.Password = (byte[])Password.Clone();
+            copy.Rev = (byte[])Rev.Clone();
+            copy.RemoteID = (byte[])RemoteID.Clone();
+            return copy;
         }
 
         #endregion

@@ -430,7 +430,7 @@ namespace SOLRINIX.Device.Reader
                 _ReadInterval = data[i++];
                 if (_ReadInterval < 5 || _ReadInterval > 255) _ReadInterval = 10;
                 _Trigger = data[i++];
-                if (_Trigger != 2 && _Trigger != 0) _Trigger = 0;
+                if (_Trigger > 2) _Trigger = 0;
                 _OutputMode = data[i++];
                 if (_OutputMode < 1 || _OutputMode > 7) _OutputMode = 6;
                 _ByteOffset = data[i++];
@@ -1304,7 +1304,10 @@ namespace SOLRINIX.Device.Reader
         /// <returns>克隆体</returns>
         public object Clone()
         {
-            return this.MemberwiseClone();
+            ABasicParameters copy = (ABasicParameters)this.MemberwiseClone();
+            copy._Password = (byte[])_Password.Clone();
+            copy._Reserve2 = (byte[])_Reserve2.Clone();
+            return copy;
         }
     }
     #endregion

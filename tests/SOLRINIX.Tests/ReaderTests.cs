@@ -298,6 +298,46 @@ namespace SOLRINIX.Tests
             Assert.Equal(new byte[] { 0x82 }, codes);
         }
 
+        /// <summary>CC, address 1, code, type, length, payload, XOR.</summary>
+        static byte[] Reply(byte code, byte type, params byte[] payload)
+        {
+            var bytes = new List<byte> { 0xCC, 1, 0, code, type, (byte)payload.Length };
+            bytes.AddRange(payload);
+            bytes.Add(ByteBuilder.XOR(bytes.ToArray(), 0, bytes.Count));
+            return bytes.ToArray();
+        }
+
+        [Fact]
+        public void DataManagersRemoveEachFrameByItsOwnParse()
+        {
+            // passive: a multi-tag reply with no tags (a bare header) between two tag replies
+            var passiveTags = new List<byte>();
+            var passive = new PDataManage();
+            passive.CommandReceived += (s, e) => passiveTags.Add(e.Command.DataBytes[2]);
+            var input = Reply(0x10, 0, 1, 0xE2, 1).Concat(new byte[] { 0xCC, 1, 0, 0x11, 0, 0 }).Concat(Reply(0x10, 0, 1, 0xE2, 2)).ToList();
+            passive.InputReceived(ref input);
+            Assert.Equal(new byte[] { 1, 2 }, passiveTags);
+
+            // active: a card reply, then an information reply whose end arrives with the next card reply
+            var activeCards = new List<byte>();
+            var active = new ADataManage();
+            active.CommandReceived += (s, e) => activeCards.Add(e.Command.DataBytes[4]);
+            byte[] info = Reply(0xB0, 0, 1, 2, 3, 4, 5, 6, 7, 8);
+            input = Reply(0xB2, 0, 4, 0, 0, 1, 1).Concat(info.Take(8)).ToList();
+            active.InputReceived(ref input);
+            input = info.Skip(8).Concat(Reply(0xB2, 0, 4, 0, 0, 1, 2)).ToList();
+            active.InputReceived(ref input);
+            Assert.Equal(new byte[] { 1, 2 }, activeCards);
+        }
+
+        [Fact]
+        public void PassiveParametersKeepHighLevelTrigger()
+        {
+            var got = new PBasicParameters();
+            Assert.True(got.AddRange(new PBasicParameters { Trigger = 1 }.ToArray()));
+            Assert.Equal(1, got.Trigger);
+        }
+
         [Fact]
         public void SendDataSendsOnlyWhileConnected()
         {

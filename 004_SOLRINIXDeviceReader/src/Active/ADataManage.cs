@@ -85,7 +85,7 @@ namespace SOLRINIX.Device.Reader.Active
                         oCmdInfo.Add(cmdInfo);
                         ret = true;
                     }
-                    if (ret)
+                    if (oCmdInfo.Contains(cmdInfo))
                         iData.RemoveRange(0, ActiveRcp.LEN_SEVEN + cmdInfo.DataLength);
                     else
                         iData.RemoveRange(0, ActiveRcp.LEN_SIX);
@@ -176,6 +176,7 @@ namespace SOLRINIX.Device.Reader.Active
                         }
                         catch
                         {
+                            break;
                         }
                     }
 

@@ -155,7 +155,7 @@ namespace SOLRINIX.Device.Reader.Passive
                         oCmdInfo.Add(tmpCmdInfo);
                         bResult = true;
                     }
-                    if (bResult)
+                    if (oCmdInfo.Contains(tmpCmdInfo))
                     {
                         //处理完后去除缓存冗余数据
                         iData.RemoveRange(0, 7 + tmpCmdInfo.DataLength);

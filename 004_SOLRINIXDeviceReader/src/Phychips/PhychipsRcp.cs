@@ -272,7 +272,11 @@ namespace SOLRINIX.Device.Reader.Phychips
                     }
                     else
                     {
+                        int nNext = 1;
+                        while (nNext < m_oByteRxPkt.Length && PREAMBLE_UP != m_oByteRxPkt.GetAt(nNext)) nNext++;
+                        ByteBuilder rest = new ByteBuilder(m_oByteRxPkt.GetByteArray(nNext, m_oByteRxPkt.Length - nNext));
                         m_oByteRxPkt.Clear();
+                        m_oByteRxPkt.Append(rest.GetByteArray());
                     }
                 }
                 else
