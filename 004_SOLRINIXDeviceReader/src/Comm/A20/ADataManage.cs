@@ -63,6 +63,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
                     }
                     if (iData.Count < 7)
                         break;
+                    bool found = false;
                     Command = new CommandParameters();
                     Command.Address = Convert.ToInt32(iData[1] + iData[2] * 0x100);
                     Command.CID = Convert.ToInt32(iData[3]) + Convert.ToInt32(iData[4]) * 0x100;
@@ -76,9 +77,9 @@ namespace SOLRINIX.Device.Reader.Comm.A20
                             break;
                         Command.DataBytes = ByteBuilder.GetData(iData, 6, Command.DataLength);
                         oCmdInfo.Add(Command);
-                        returnCode = true;
+                        found = returnCode = true;
                     }
-                    if (returnCode)
+                    if (found)
                         iData.RemoveRange(0, 7 + Command.DataLength);
                     else
                         iData.RemoveRange(0, 6);

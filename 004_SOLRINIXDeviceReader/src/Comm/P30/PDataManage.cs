@@ -75,6 +75,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                     if (iData.Count < 7) break;
                     //命令结构 
                     CommandParameters tCmd = new CommandParameters();
+                    bool tFound = false;
                     //读取从机地址
                     tCmd.Address = Convert.ToInt32(iData[1] + iData[2] * 256);
                     //读取CID
@@ -101,7 +102,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                         if (iData.Count < 7 + tCmd.DataLength)break;
                         tCmd.DataBytes = ByteBuilder.GetData(iData, 7, tCmd.DataLength);
                         oCmdInfo.Add(tCmd);
-                        tRes = true;
+                        tFound = tRes = true;
                     }
                     else if ((tCmd.CID1 == 0x01 || tCmd.CID1 == 0x10) && tCmd.Count > 0)
                     {
@@ -113,7 +114,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                         if (iData.Count < 7 + tCmd.DataLength)break;
                         tCmd.DataBytes = ByteBuilder.GetData(iData, 6, tCmd.DataLength);
                         oCmdInfo.Add(tCmd);
-                        tRes = true;
+                        tFound = tRes = true;
                     }
                     else if (tCmd.CID1 == 0x82 || tCmd.CID1 == 0x12 || tCmd.CID1 == 0x81 || tCmd.CID1 == 0x30 || tCmd.CID1 == 0x31 || tCmd.CID1 == 0xBD)
                     {
@@ -123,10 +124,10 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                         if (iData.Count < 7 + tCmd.DataLength)break;
                         tCmd.DataBytes = ByteBuilder.GetData(iData, 6, tCmd.DataLength);
                         oCmdInfo.Add(tCmd);
-                        tRes = true;
+                        tFound = tRes = true;
                     }
 
-                    if (tRes) iData.RemoveRange(0, 7 + tCmd.DataLength);
+                    if (tFound) iData.RemoveRange(0, 7 + tCmd.DataLength);
                     else iData.RemoveRange(0, 6);
                 }
             }
