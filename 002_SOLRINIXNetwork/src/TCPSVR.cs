@@ -79,8 +79,8 @@ namespace SOLRINIX.Network
 			IPEndPoint iep = new IPEndPoint(IPAddress.Any , _port);
 			_svrsock.Bind(iep);         //把服务器的端口号和本地IP绑定,用来服务监听客户端连接服务器端口..
 			_svrsock.Listen(_maxclient);	//服务器允许保持的最大客户端的个数..
+            _isrun = true;					//服务器已处于运行状态中(先于BeginAccept,刚启动就连入的客户端也被接受)...
             _svrsock.BeginAccept(new AsyncCallback(acceptconn),_svrsock);
-            _isrun = true;					//服务器已处于运行状态中...
 		}
 		//停止...
 		public virtual void Stop()
@@ -107,6 +107,7 @@ namespace SOLRINIX.Network
 					comer.Close();
 				}
 				_sessiontable.Clear();
+				_clientcount = 0;   //会话表已清空,连接数随之归0..
 			}
 			catch
 			{
@@ -129,9 +130,12 @@ namespace SOLRINIX.Network
                     if (NetEvent != null)
                      NetEvent(this, new NetEventArgs(closeclient, NetState.DisConnected));
                 }
-                _sessiontable.Remove(closeclient.Id);	//从会话Table中删除..
-				_clientcount--;						    //连接会话数-1...
-				if(_clientcount < 0) _clientcount = 0;  //安全但为0..
+                lock (_sessiontable.SyncRoot)   //与接入新客户端互斥..
+                {
+                    _sessiontable.Remove(closeclient.Id);	//从会话Table中删除..
+                    _clientcount = (ushort)_sessiontable.Count;	//连接会话数即表中的会话数(重复关闭同一会话也不会多减)...
+                    if(_clientcount < 0) _clientcount = 0;  //安全但为0..
+                }
 				closeclient.Close();				    //关闭相关的通讯Socket通道..
 			}
 		}
@@ -220,9 +224,12 @@ namespace SOLRINIX.Network
                     newone = new Session(client);
                     newone.RemoteEndPoint = (IPEndPoint)client.RemoteEndPoint;
                     //加入到HashTable里面去记录到当前需要监测和维护的心跳ID通道编号和引用集合中去...
-                    _sessiontable.Add(newone.Id, newone);
-                    //计算出总的连接到本SVR里面去的客户端的连接数的个数
-                    _clientcount++;
+                    lock (_sessiontable.SyncRoot)   //与关闭会话互斥..
+                    {
+                        _sessiontable.Add(newone.Id, newone);
+                        //计算出总的连接到本SVR里面去的客户端的连接数的个数
+                        _clientcount++;
+                    }
                     //BeginRecive...进行异步处理过程....
                     //每个客户端使用自己的接收缓冲区,随异步接收一起传递...
                     byte[] recvbuffer = new byte[defaultbuffersize];
@@ -295,12 +302,10 @@ namespace SOLRINIX.Network
                 client.BeginReceive(recvbuffer, 0, recvbuffer.Length,
                                       SocketFlags.None, new AsyncCallback(receivedata), state);
             }
-            catch(SocketException exp)
+            catch(SocketException)
             {
-				if(10054 == exp.ErrorCode)
-				{
-					closeclient(client , Session.exittype.exceptionexit);
-				}
+				//任何接收错误(不只是10054连接被重置)都结束该会话..
+				closeclient(client , Session.exittype.exceptionexit);
 			}
 			catch(ObjectDisposedException disexp)
 			{
@@ -327,7 +332,18 @@ namespace SOLRINIX.Network
 		protected virtual void senddataend(IAsyncResult iar)
 		{
             Socket resetclient = (Socket)iar.AsyncState;
-			int resetlen = resetclient.EndSend(iar);
+			//发送中客户端断开:错误在此截住,会话由接收回调关闭..
+			try
+			{
+				int resetlen = resetclient.EndSend(iar);
+			}
+			catch(SocketException exp)
+			{
+				Console.WriteLine(exp.ToString());
+			}
+			catch(ObjectDisposedException)
+			{
+			}
 		}
 
         #endregion

@@ -95,7 +95,7 @@ namespace SOLRINIX.Network
             get { return _active; }
             // Setting the value does the work: true opens a server or client according to
             // _isserver, false closes whatever transports exist. Setting true again builds a new
-            // transport after closing the old client, or the old server's clients.
+            // transport after closing the old client, or stopping the old server.
             set 
             {
                 _active = value;
@@ -138,8 +138,8 @@ namespace SOLRINIX.Network
         [DefaultValue(false)]
         public bool IsConnected
         {
-            // Reads mClient, which exists only after client mode has been opened through Active.
-            get { return mClient.IsConnected; }
+            // False until client mode has been opened through Active, which creates mClient.
+            get { return mClient != null && mClient.IsConnected; }
         }
 
         [Category("IsRun")]
@@ -148,8 +148,8 @@ namespace SOLRINIX.Network
         [DefaultValue(false)]
         public bool IsRun
         { 
-            // Reads mServer, which exists only after server mode has been opened through Active.
-            get {  return mServer.IsRun;}
+            // False until server mode has been opened through Active, which creates mServer.
+            get {  return mServer != null && mServer.IsRun;}
         }
 
         /// <summary>
@@ -218,6 +218,8 @@ namespace SOLRINIX.Network
                 if (mServer != null)
                 {
                     mServer.CloseAllClient();
+                    // A server still running is stopped, so its listener frees the port.
+                    if (mServer.IsRun) mServer.Stop();
                 }
                 // The port is cast to ushort, so Port must lie within 0 to 65535 for the server to
                 // listen on the intended port.
@@ -371,9 +373,13 @@ namespace SOLRINIX.Network
         /// <param name="e">网络事件对象</param>
         private void mDisConnectedReceived(object sender, NetEventArgs e)
         {
-            // Any disconnect clears _active without closing transports; in server mode a single
-            // client leaving is enough.
-            _active = false;
+            // Only the client's own connection ending clears _active (the client is closed by
+            // then); in server mode a client leaving leaves the server listening and Active true.
+            if (sender is TcpCli) _active = false;
+            // The closed connection's carried-over bytes are dropped, so a later connection given
+            // the same Id starts with an empty buffer.
+            for (int i = 0; i < lstSession.Count; i++)
+                if (lstSession[i].Id.Id == e.client.Id.Id) lstSession[i].Datagram.Clear();
             // A normal exit is reported as DisConnected; every other exit type is reported as
             // ExceptionDis.
             if (e.client.TypeOfExit == Session.exittype.normalexit)
@@ -543,8 +549,8 @@ namespace SOLRINIX.Network
         private void CloseSocket()
         {
             // Both transports are checked because a mode switch can leave the other one assigned;
-            // the objects stay assigned afterwards.
-            if (mServer != null)
+            // the objects stay assigned afterwards, and a server already stopped is left as it is.
+            if (mServer != null && mServer.IsRun)
             {
                 mServer.Stop();
                 mServer.CloseAllClient();
@@ -561,8 +567,9 @@ namespace SOLRINIX.Network
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            // Only the designer container is disposed here; transports close when Active is set to
-            // false.
+            // Disposing while active closes the transports as setting Active to false does, then
+            // the designer container is disposed.
+            if (disposing && _active) Active = false;
             if (disposing && (components != null))
             {
                 components.Dispose();

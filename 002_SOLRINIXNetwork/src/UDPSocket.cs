@@ -195,7 +195,10 @@ namespace SOLRINIX.Network {
                 return;
             }
             try {
+                // A receive thread left from an earlier open is ended, so only one reads the socket.
+                if (null != mThread) mThread.Abort();
                 mThread = new Thread(new ThreadStart(GetUDPData));
+                mThread.IsBackground = true;   // a blocked Receive does not keep the process alive
                 mThread.Start();
             }
             catch (Exception e1) { System.Windows.Forms.MessageBox.Show(e1.ToString()); }
@@ -291,6 +294,9 @@ namespace SOLRINIX.Network {
         }
 
         protected override void Dispose(bool disposing) {
+            // Disposing while active closes the client and ends the receive thread, as setting
+            // Active to false does.
+            if (disposing && _active) Active = false;
             if (disposing && components != null) {
                 components.Dispose();
             }

@@ -45,12 +45,12 @@ namespace SOLRINIX.Wifi
            public static string StringToHex(string str)
            {
                StringBuilder sb = new StringBuilder();
-               byte[] bytes = Encoding.Default.GetBytes(str);
+               byte[] bytes = Encoding.UTF8.GetBytes(str);
                for (int i = 0; i < bytes.Length; i++)
                {
                    sb.Append(System.Convert.ToString(bytes[i], 16));
                }
-               //获取WIFI密码时使用的不是Encoding.Default的话，解密密码得到是乱码
+               //与GetStringForSSID解码SSID所用的UTF-8一致,十六进制名称才是信号本身的SSID字节
                return sb.ToString().ToUpper();
            }
        
@@ -107,7 +107,7 @@ namespace SOLRINIX.Wifi
               string ss = ssidname; //wifi名称
               string hex_name = StringToHex(ss);//wifi名称转换成16进制
 
-              string NetworkKey = key;//wifi密码
+              string NetworkKey = System.Security.SecurityElement.Escape(key);//wifi密码(转义XML特殊字符后写入配置)
               string networkAuth = auth;//wifi认证方式
               string networkEncry = encry;//wifi加密方式
 
@@ -129,7 +129,7 @@ namespace SOLRINIX.Wifi
               "   </SSIDConfig>" +
               Environment.NewLine +
               "   <connectionType>ESS</connectionType>",
-              ss, hex_name, networkAuth, networkEncry, NetworkKey);
+              System.Security.SecurityElement.Escape(ss), hex_name, networkAuth, networkEncry, NetworkKey);//名称转义后写入XML
 
               if (networkAuth == "OPEN")
               {
@@ -183,7 +183,7 @@ namespace SOLRINIX.Wifi
               "           </authEncryption>",
               ss, hex_name, networkAuth, networkEncry, NetworkKey);
 
-              if (networkAuth == "WPA2PSK")
+              if (networkAuth == "WPA2PSK" || networkAuth == "WPAPSK")
               {
                   profileXml = profileXml + string.Format(
                       "           <sharedKey>" +
@@ -261,6 +261,7 @@ namespace SOLRINIX.Wifi
                            network = network + "|" + ni.GetPhysicalAddress().ToString();
                            networks.Add(network);
                         }
+                       rk.Close();
                    }
                }
 

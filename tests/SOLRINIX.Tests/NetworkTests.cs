@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using SOLRINIX.Network;
@@ -43,6 +45,11 @@ namespace SOLRINIX.Tests
             client.Active = false;
             Assert.True(TestUtil.WaitFor(() => { lock (states) return states.Contains(NetState.DisConnected); }));
             Assert.Equal(new[] { NetState.Listen, NetState.Connected, NetState.DisConnected }, states.ToArray());
+            // A client leaving leaves the server active; activating it again replaces it on the same port.
+            Assert.True(server.Active);
+            Assert.False(server.IsConnected);
+            server.Active = true;
+            Assert.Equal(NetState.Listen, states.Last());
 
             // Two clients send different lines at the same moment: each line arrives once, under its own sender.
             lock (serverData) serverData.Clear();
@@ -86,8 +93,88 @@ namespace SOLRINIX.Tests
             client.Active = true;
             Assert.Equal(new[] { NetState.ErrorConnected }, states.ToArray());
             Assert.False(client.IsConnected);
+            Assert.False(client.IsRun);
             client.Send("127.0.0.1", 1, new byte[] { 1 });
             Assert.Equal(NetState.ErrorComm, states.Last());
+        }
+
+        [Fact]
+        public void DisposedSocketsCloseTheirConnectionsPortsAndThreads()
+        {
+            int port = TestUtil.FreePort(), udpPort = TestUtil.FreePort();
+            var states = new List<NetState>();
+            TCPSocket server = new TCPSocket(), client = new TCPSocket(), second = new TCPSocket();
+            server.Init("127.0.0.1", port, true, false);
+            server.StateReceived += (iep, st) => { lock (states) states.Add(st); };
+            server.Active = true;
+            client.Init("127.0.0.1", port, false, false);
+            client.Active = true;
+            client.Dispose();
+            Assert.True(TestUtil.WaitFor(() => { lock (states) return states.Contains(NetState.DisConnected); }));
+            // A second server on the busy port fails to open and closes without error.
+            second.Init("127.0.0.1", port, true, false);
+            second.Active = true;
+            second.Active = false;
+            server.Dispose();
+            TcpListener again = new TcpListener(IPAddress.Loopback, port);
+            again.Start();
+            again.Stop();
+
+            UDPSocket udp = new UDPSocket();
+            udp.Init("127.0.0.1", udpPort, true, false);
+            udp.Active = true;
+            Thread receiver = (Thread)typeof(UDPSocket).GetField("mThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(udp);
+            Assert.True(receiver.IsBackground);
+            udp.Dispose();
+            Assert.True(receiver.Join(2000));
+            new UdpClient(udpPort).Close();
+        }
+
+        /// <summary>A server that records what its send callback throws.</summary>
+        private class SendProbeSvr : TcpSvr
+        {
+            public volatile Exception SendError;
+            public volatile bool SendEnded;
+            public SendProbeSvr(ushort port, ushort maxclient) : base(port, maxclient) { }
+            protected override void senddataend(IAsyncResult iar)
+            {
+                try { base.senddataend(iar); }
+                catch (Exception e) { SendError = e; }
+                SendEnded = true;
+            }
+        }
+
+        [Fact]
+        public void TcpSvrRestartsEmptyAndOutlivesAClientLeavingMidSend()
+        {
+            int port = TestUtil.FreePort();
+            var seen = new List<NetState>();
+            Session peer = null;
+            SendProbeSvr svr = new SendProbeSvr((ushort)port, 1);
+            svr.NetEvent += (s, e) => { lock (seen) seen.Add(e.state); };
+            svr.ConnectedReceived += (s, e) => peer = e.client;
+            svr.Start();
+            // Stopped with its one client connected, then started again: the next client is accepted.
+            using (TcpClient first = new TcpClient("127.0.0.1", port))
+            {
+                Assert.True(TestUtil.WaitFor(() => peer != null));
+                svr.Stop();
+                first.Client.LingerState = new LingerOption(true, 0);
+            }
+            svr.Start();
+            peer = null;
+            TcpClient leaving = new TcpClient("127.0.0.1", port);
+            Assert.True(TestUtil.WaitFor(() => peer != null));
+            Assert.Equal(NetState.Connected | NetState.Accept, seen.Last());
+            Assert.Equal(1, svr.SessionCount);
+
+            // The client leaves while a large send to it is pending.
+            svr.Send(peer, new byte[8 << 20]);
+            leaving.Close();
+            Assert.True(TestUtil.WaitFor(() => svr.SendEnded));
+            Assert.Null(svr.SendError);
+            Assert.True(TestUtil.WaitFor(() => svr.SessionCount == 0));
+            svr.Stop();
         }
 
         [Fact]

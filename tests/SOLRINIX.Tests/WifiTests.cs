@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Microsoft.Win32;
 using SOLRINIX.Device;
 using SOLRINIX.Wifi;
@@ -133,6 +135,34 @@ namespace SOLRINIX.Tests
             ManagedWifi.WlanClient.WlanInterface wlan = new ManagedWifi.WlanClient().Interfaces[0];
             Assert.Contains("<keyMaterial>office-key</keyMaterial>", wlan.GetProfileXml("Office"));
             Assert.Contains("<authentication>open</authentication>", wlan.GetProfileXml("Guest"));
+
+            // A name and a key with XML's special characters reach the adapter as they are.
+            File.AppendAllLines(networks, new[] { "R&D <lab>,60,RSNA_PSK,CCMP" });
+            wm.ScanSSID();
+            Assert.Single(Connect(wm, "R&D <lab>", "WPA2PSK", "AES", "a&b<c>"));
+            XElement profile = XDocument.Parse(wlan.GetProfileXml("R&D <lab>")).Root;
+            Assert.Equal("a&b<c>", profile.Descendants(profile.Name.Namespace + "keyMaterial").Single().Value);
+        }
+
+        [Fact]
+        public void ProfileHexNameIsTheScannedSsidWhateverTheSystemCodePage()
+        {
+            File.WriteAllLines(networks, new[] { "Café,50,IEEE80211_Open,None" });
+            WifiManage wm = new WifiManage();
+            wm.ScanSSID();
+            // The system code page of a Western Windows.
+            FieldInfo current = typeof(Encoding).GetField("defaultEncoding", BindingFlags.NonPublic | BindingFlags.Static);
+            Encoding system = Encoding.Default;
+            current.SetValue(null, Encoding.GetEncoding(1252));
+            try
+            {
+                Assert.Single(Connect(wm, wm.ssids[0].SSID, "OPEN", "NONE", ""));
+            }
+            finally
+            {
+                current.SetValue(null, system);
+            }
+            Assert.Contains("<hex>436166C3A9</hex>", new ManagedWifi.WlanClient().Interfaces[0].GetProfileXml("Café"));
         }
 
         [Fact]
