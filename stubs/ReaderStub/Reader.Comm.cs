@@ -1,5 +1,5 @@
 /*
- * The stand-in reader's answers to the Comm classes of the reader part (004_SOLRINIXDeviceReader/src/Comm):
+ * The stand-in reader's answers to the Comm classes of the reader part (SOLRINIX.Device.Reader/Comm):
  * mode A speaks A20 (AComm), mode P speaks P30 (P30 PComm), and mode P20 the P20 frames (P20 PComm), which
  * carry no length byte. With --report MS it also reports its cards unasked, every MS ms that pass without
  * a request.
