@@ -187,7 +187,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             {
                 return 0;
             }
-            else if (isSet == (int)PConstClass.COMM_SET)
+            else if (isSet == PConstClass.COMM_SET)
                 return (int)CommErrorCode.ERR_SET_PARAMETER;
             return (int)CommErrorCode.ERR_RECV_TIMEOUT;
         }
@@ -205,7 +205,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x82, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.INFO, PConstClass.COMM_GET);
             
             if (ret == 0)
             {
@@ -239,7 +239,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x81, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.PARA, PConstClass.COMM_GET);
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
             return ret;
@@ -270,7 +270,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x81, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.PARA, PConstClass.COMM_SET);
             return ret;
         }
 
@@ -295,7 +295,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xB9, 0x32); 
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.TCPIP, PConstClass.COMM_GET); 
 
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
@@ -322,7 +322,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xB9, 0x31); 
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.TCPIP, PConstClass.COMM_SET); 
 
             return ret;
         }
@@ -348,7 +348,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xB8, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.CANBUS, PConstClass.COMM_GET);
 
 
             if (ret == 0)
@@ -376,7 +376,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xB8, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.CANBUS, PConstClass.COMM_SET);
 
             return ret;
         }
@@ -397,7 +397,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xBA, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.SYRIS, PConstClass.COMM_GET);
 
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
@@ -415,7 +415,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xBA, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.SYRIS, PConstClass.COMM_SET);
 
             return ret;
         }
@@ -498,7 +498,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x10, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.EPC_IDEN, PConstClass.COMM_GET);
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
 
@@ -532,7 +532,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x12, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.EPC_RW, PConstClass.COMM_GET);
             
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
@@ -554,7 +554,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x12, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.EPC_RW, PConstClass.COMM_SET);
 
             return ret;
         }
@@ -570,7 +570,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x11, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.EPC_MULT, PConstClass.COMM_GET);
 
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 5, recvPackage[5] * recvPackage[6] + 2);
@@ -607,7 +607,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x22, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.EPC_APPOINT, PConstClass.COMM_GET);
             
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
@@ -631,7 +631,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x22, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.EPC_APPOINT, PConstClass.COMM_SET);
 
             return ret;
         }
@@ -651,7 +651,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x01, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.ISO6B_IDEN, PConstClass.COMM_GET);
 
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
@@ -686,7 +686,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x02, 0x32); 
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.ISO6B_RW, PConstClass.COMM_GET); 
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
 
@@ -706,7 +706,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x02, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.ISO6B_RW, PConstClass.COMM_SET);
 
             return ret;
         }
@@ -726,7 +726,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x31, 0x32); 
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.OUTCARD, PConstClass.COMM_GET); 
 
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);
@@ -746,7 +746,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x31, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.OUTCARD, PConstClass.COMM_SET);
 
             return ret;
         }
@@ -761,7 +761,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x30, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.SECRET, PConstClass.COMM_SET);
             return ret;
         }
 
@@ -775,7 +775,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x8F, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.SOFTRESET, PConstClass.COMM_SET);
             return ret;
         }
 
@@ -790,7 +790,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x8D, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.INITSYRIS, PConstClass.COMM_SET);
             return ret;
         }
 
@@ -805,7 +805,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x82, 0x31); 
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.INFO, PConstClass.COMM_SET); 
             return ret;
         }
 
@@ -821,7 +821,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xBB, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.REMOTE, PConstClass.COMM_SET);
             return ret;
         }
 
@@ -836,7 +836,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0xBC, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.USBPOWER, PConstClass.COMM_SET);
             return ret;
         }
 
@@ -851,7 +851,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[0];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x83, 0x31);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.TIME, PConstClass.COMM_SET);
 
             return ret;
         }
@@ -877,7 +877,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             byte[] recvPackage = new byte[1];
 
             int ret = Communication(sendPackage, ref recvPackage);
-            ret = CheckRecvData(ret, ref recvPackage, 0x83, 0x32);
+            ret = CheckRecvData(ret, ref recvPackage, PConstClass.TIME, PConstClass.COMM_GET);
 
             if (ret == 0)
                 oData = ByteBuilder.GetData(recvPackage, 6, recvPackage[5]);

@@ -65,7 +65,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                 while (iData.Count >= 7)                
                 {
                     //数据管理
-                    while (iData[0] != 0xCC)
+                    while (iData[0] != SOI_RECIVE)
                     {
                         iData.RemoveAt(0);
                         //没有足够数据包含命令协议 <= 7 Byte
@@ -92,7 +92,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                     tCmd.Length = tCmd.Count - 1;
                     tCmd.DataLength = 0;
                     //ISO18000-6C
-                    if ((tCmd.CID1 == 0x11 || tCmd.CID1 == 0x22) && tCmd.Count > 0)
+                    if ((tCmd.CID1 == EPC_MULT || tCmd.CID1 == EPC_APPOINT) && tCmd.Count > 0)
                     {
                         //读取数据长度
                         tCmd.Length = Convert.ToInt32(iData[6]);
@@ -104,7 +104,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                         oCmdInfo.Add(tCmd);
                         tFound = tRes = true;
                     }
-                    else if ((tCmd.CID1 == 0x01 || tCmd.CID1 == 0x10) && tCmd.Count > 0)
+                    else if ((tCmd.CID1 == ISO6B_IDEN || tCmd.CID1 == EPC_IDEN) && tCmd.Count > 0)
                     {
                         //读取数据长度
                         tCmd.DataLength = tCmd.Count;
@@ -116,7 +116,7 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                         oCmdInfo.Add(tCmd);
                         tFound = tRes = true;
                     }
-                    else if (tCmd.CID1 == 0x82 || tCmd.CID1 == 0x12 || tCmd.CID1 == 0x81 || tCmd.CID1 == 0x30 || tCmd.CID1 == 0x31 || tCmd.CID1 == 0xBD)
+                    else if (tCmd.CID1 == INFO || tCmd.CID1 == EPC_RW || tCmd.CID1 == PARA || tCmd.CID1 == SECRET || tCmd.CID1 == OUTCARD || tCmd.CID1 == USBPARA)
                     {
                         //读取数据长度
                         tCmd.DataLength = tCmd.Count;
@@ -176,8 +176,8 @@ namespace SOLRINIX.Device.Reader.Comm.P30
             //根据不同类型的命令做处理
             switch (iCmdInfo.CID1)
             {
-                case 0x11:
-                case 0x22:
+                case EPC_MULT:
+                case EPC_APPOINT:
                     for (int i = 0; i < iCmdInfo.Count; i++)
                     {
                         try
@@ -206,8 +206,8 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                         }
                     }
                     break;
-                case 0x01:
-                case 0x10:
+                case ISO6B_IDEN:
+                case EPC_IDEN:
                     //解析到长度一个卡片信息 将其放入到集合中
                     CardParameters tCardOne1 = new CardParameters();
                     tCardOne1.Name = iCmdInfo.Name;
