@@ -55,7 +55,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             {
                 while (iData.Count >= 7)//响应命令长度至少为7
                 {
-                    while (iData[0] != 0xCC)
+                    while (iData[0] != SOI_RECIVE)
                     {
                         iData.RemoveAt(0);
                         if (iData.Count < 7)//判断长度是否足够，不够break;
@@ -71,7 +71,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
                     Command.CID2 = Convert.ToInt32(iData[4]);
                     Command.RTN = Convert.ToInt32(iData[4]);
                     Command.DataLength = Convert.ToInt32(iData[5]);
-                    if ((Command.CID1 == 0xB2 || Command.CID1 == 0xB1) && Command.DataLength > 0)
+                    if ((Command.CID1 == CARDMULT || Command.CID1 == CARDCODE) && Command.DataLength > 0)
                     {
                         if (iData.Count < 7 + Command.DataLength)
                             break;
@@ -144,8 +144,8 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             pos = 0;
             switch (iCmdInfo.CID1)
             {
-                case 0xB1:
-                case 0xB2:
+                case CARDCODE:
+                case CARDMULT:
                     while (pos < iCmdInfo.DataBytes.Length)
                     {
                         count++;
@@ -188,7 +188,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             int count = 0;
             switch (iCmdInfo.CID1)
             {
-                case 0xB1:
+                case CARDCODE:
                     Length_alarm = iCmdInfo.DataBytes[0];
                     alarm = (Length_alarm & 0x80) > 0 ? 1 : 0;
                     iCmdInfo.DataBytes[0] = Convert.ToByte(Length_alarm & 0x7F);
@@ -204,7 +204,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
                     oCardInfo.Add(Card);
                     returnCode = true;
                     break;
-                case 0xB2:
+                case CARDMULT:
                     count = iCmdInfo.DataBytes.Length / 4;
                     length = 4;
                     for (int i = 0; i < count; i++)

@@ -44,9 +44,9 @@ namespace SOLRINIX.Device.Reader.Comm.P20
         {
             switch (e.Command.CID)
             {
-                case 0x0701:
-                case 0x0801:
-                case 0x0802:
+                case PConstClass.IDEN_6B:
+                case PConstClass.IDEN_6C:
+                case PConstClass.GET_6C:
                     this.DealSingleCard(e.Command);
                     break;
             }
