@@ -140,7 +140,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
 
             if (Fcount == 0)
             {//为0让显示出来
-                rcv = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                rcv = ByteBuilder.GetData(rcv, 6, rcv[5]);
                 string s = System.Text.Encoding.ASCII.GetString(rcv, 0, rcv.Length);
                 ReadInformation.Type = s.Substring(18, 1); //ReadInformation
                 ReadInformation.Version = s.Substring(19, 5);
@@ -169,7 +169,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.PARA, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         public int GetConfig(ref ABasicParameters paraInfo)
@@ -208,7 +208,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.SENIOR, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         /// <summary>
@@ -222,7 +222,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.SENIOR, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         /// <summary>
@@ -273,7 +273,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.TCPIP, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
 
@@ -313,7 +313,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.CANBUS, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
 
@@ -353,7 +353,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.SYRIS, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         /// <summary>
@@ -378,7 +378,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.CONVENT, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         /// <summary>
@@ -428,7 +428,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.CARDCODE, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
 
@@ -466,7 +466,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.CARDMULT, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
 
@@ -501,7 +501,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.CARDPARA, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         /// <summary>
@@ -515,7 +515,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.CARDPARA, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         /// <summary>
@@ -593,7 +593,7 @@ namespace SOLRINIX.Device.Reader.Comm.A20
             Fcount = CheckRecvData(Fcount, ref rcv, AConstClass.CARDDATA, AConstClass.COMM_GET);
 
             if (Fcount == 0)
-                oData = ByteBuilder.GetData(rcv, 6, (int)rcv[5]);
+                oData = ByteBuilder.GetData(rcv, 6, rcv[5]);
             return Fcount;
         }
         #endregion
