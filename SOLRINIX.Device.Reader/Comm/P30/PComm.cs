@@ -149,9 +149,8 @@ namespace SOLRINIX.Device.Reader.Comm.P30
                 CardsReceived(this, new CardReceivedEventArgs(cardInfoList));
             else
             {
-                foreach (CardParameters info2 in cardInfoList)
+                foreach (CardParameters cardInfo in cardInfoList)
                 {
-                    CardParameters cardInfo = info2;
                     if (CardReceived != null)
                         CardReceived(this, new CardReceivedEventArgs(cardInfo));
                 }
