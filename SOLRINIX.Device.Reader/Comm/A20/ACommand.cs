@@ -35,11 +35,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetInformation()
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
-            cmd.Add(0xFF);
-            cmd.Add(0xFF);
-            cmd.Add(0xB0);
-            cmd.Add(0x22);
+            cmd.Add(SOI_SEND);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(BASEINFO);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -52,11 +52,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetConfig(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0x80);
-            cmd.Add(0x22);
+            cmd.Add(PARA);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -70,11 +70,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetConfig(int address, byte[] para)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0x80);
-            cmd.Add(0x21);
+            cmd.Add(PARA);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)para.Length);
             cmd.AddRange(para);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -88,11 +88,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetSenior(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB5);
-            cmd.Add(0x22);
+            cmd.Add(SENIOR);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -106,11 +106,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetSenior(int address,byte key)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB5);
-            cmd.Add(0x22);
+            cmd.Add(SENIOR);
+            cmd.Add(COMM_GET);
             cmd.Add(0x01);
             cmd.Add(key);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -125,11 +125,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetSenior(int address, byte[] iPara)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB5);
-            cmd.Add(0x21);
+            cmd.Add(SENIOR);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)iPara.Length);
             cmd.AddRange(iPara);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -143,11 +143,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetTcpip(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB9);
-            cmd.Add(0x22);
+            cmd.Add(TCPIP);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -161,11 +161,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetTcpip(int address, byte[] para)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB9);
-            cmd.Add(0x21);
+            cmd.Add(TCPIP);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)para.Length);
             cmd.AddRange(para);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -179,11 +179,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetCanbus(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB8);
-            cmd.Add(0x22);
+            cmd.Add(CANBUS);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -197,11 +197,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetCanbus(int address, byte[] para)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB8);
-            cmd.Add(0x21);
+            cmd.Add(CANBUS);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)para.Length);
             cmd.AddRange(para);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -215,11 +215,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetSyris(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xBA);
-            cmd.Add(0x22);
+            cmd.Add(SYRIS);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -233,11 +233,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetSyris(int address, byte[] para)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xBA);
-            cmd.Add(0x21);
+            cmd.Add(SYRIS);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)para.Length);
             cmd.AddRange(para);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -250,11 +250,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetAddress()
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
-            cmd.Add(0xFF);
-            cmd.Add(0xFF);
-            cmd.Add(0xB3);
-            cmd.Add(0x22);
+            cmd.Add(SOI_SEND);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(ADDRESS);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -268,11 +268,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetAddress(int address,int paraAddr)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB3);
-            cmd.Add(0x21);
+            cmd.Add(ADDRESS);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)2);
             cmd.Add((byte)(paraAddr % 256));
             cmd.Add((byte)(paraAddr / 256));
@@ -288,11 +288,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetRemote(int address, byte para)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xC0);
-            cmd.Add(0x21);
+            cmd.Add(REMOTE);
+            cmd.Add(COMM_SET);
             cmd.Add(0x01);
             cmd.Add(para);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -306,11 +306,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetReset(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0x8F);
-            cmd.Add(0x21);
+            cmd.Add(SOFTRESET);
+            cmd.Add(COMM_SET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -322,11 +322,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetConverter()
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
-            cmd.Add(0xFF);
-            cmd.Add(0xFF);
-            cmd.Add(0x10);
-            cmd.Add(0x22);
+            cmd.Add(SOI_SEND);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(CONVENT);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -339,11 +339,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetConverter(byte[] para)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
-            cmd.Add(0xFF);
-            cmd.Add(0xFF);
-            cmd.Add(0x10);
-            cmd.Add(0x21);
+            cmd.Add(SOI_SEND);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(ADDR_PUB);
+            cmd.Add(CONVENT);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)para.Length);
             cmd.AddRange(para);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -358,11 +358,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetCardSingle(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB1);
-            cmd.Add(0x22);
+            cmd.Add(CARDCODE);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -376,11 +376,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetCardMult(int address,int count)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB2);
-            cmd.Add(0x22);
+            cmd.Add(CARDMULT);
+            cmd.Add(COMM_GET);
             cmd.Add(0x01);
             cmd.Add((byte)count);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -395,11 +395,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetCardPara(int address, byte[] iPara)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB1);
-            cmd.Add(0x21);
+            cmd.Add(CARDCODE);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)iPara.Length);
             cmd.AddRange(iPara);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -415,11 +415,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetCardPara(int address, byte[] iCard, byte[] iPara)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB1);
-            cmd.Add(0x21);
+            cmd.Add(CARDCODE);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)(iPara.Length + 5));
             cmd.Add(0x04);
             cmd.AddRange(iCard);
@@ -437,11 +437,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetCardPara(int address, int iCard, byte[] iPara)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB1);
-            cmd.Add(0x21);
+            cmd.Add(CARDCODE);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)(iPara.Length + 5));
             cmd.Add(0x04);
             cmd.Add((byte)(iCard >> 24));
@@ -460,11 +460,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetCardPara(int address)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB4);
-            cmd.Add(0x22);
+            cmd.Add(CARDPARA);
+            cmd.Add(COMM_GET);
             cmd.Add(0x00);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
             return cmd.ToArray();
@@ -478,11 +478,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetCardPara(int address, byte key)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xB4);
-            cmd.Add(0x22);
+            cmd.Add(CARDPARA);
+            cmd.Add(COMM_GET);
             cmd.Add(0x01);
             cmd.Add(key);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -497,11 +497,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SearchCard(int address, byte[] iCard)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xA2);
-            cmd.Add(0x21);
+            cmd.Add(SEARCH);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)iCard.Length);
             cmd.AddRange(iCard);
             cmd.Add(XorCheckSum(cmd, 0, cmd.Count));
@@ -517,11 +517,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] ForwardData(int address, byte[] iCard, byte[] iData)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xA3);
-            cmd.Add(0x21);
+            cmd.Add(FORWARD);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)(iCard.Length+iData.Length+1));
             cmd.AddRange(iCard);
             cmd.Add((byte)(iData.Length));
@@ -554,11 +554,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] SetCardData(int address, byte[] iCard, byte start, byte length, byte[] iData)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xA4);
-            cmd.Add(0x21);
+            cmd.Add(CARDDATA);
+            cmd.Add(COMM_SET);
             cmd.Add((byte)(iCard.Length + iData.Length + 2));
             cmd.AddRange(iCard);
             cmd.Add(start);
@@ -590,11 +590,11 @@ namespace SOLRINIX.Device.Reader.Comm.A20
         public static byte[] GetCardData(int address, byte[] iCard, byte start, byte length)
         {
             List<byte> cmd = new List<byte>();
-            cmd.Add(0x7C);
+            cmd.Add(SOI_SEND);
             cmd.Add((byte)(address % 256));
             cmd.Add((byte)(address / 256));
-            cmd.Add(0xA4);
-            cmd.Add(0x22);
+            cmd.Add(CARDDATA);
+            cmd.Add(COMM_GET);
             cmd.Add((byte)(iCard.Length + 2));
             cmd.AddRange(iCard);
             cmd.Add(start);
