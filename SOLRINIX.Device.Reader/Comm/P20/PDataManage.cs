@@ -79,7 +79,7 @@ namespace SOLRINIX.Device.Reader.Comm.P20
         {
             bool retVal = false;
             infoList = new List<CommandParameters>();
-            CommandParameters _cmdInfo = new CommandParameters();
+            CommandParameters cmdInfo = new CommandParameters();
             try
             {
                 while (inputBuffer.Count >= 6)
@@ -92,34 +92,34 @@ namespace SOLRINIX.Device.Reader.Comm.P20
                     }
                     if (inputBuffer.Count < 6)
                         break;
-                    _cmdInfo = new CommandParameters();
-                    _cmdInfo.Address = Convert.ToInt32((inputBuffer[1] + (inputBuffer[2] * 256)));
-                    _cmdInfo.CID = Convert.ToInt32(inputBuffer[3] + (inputBuffer[4] * 256));
-                    _cmdInfo.CID1 = Convert.ToInt32(inputBuffer[3]);
-                    _cmdInfo.CID2 = Convert.ToInt32(inputBuffer[4]);
-                    _cmdInfo.RTN = Convert.ToInt32(inputBuffer[5]);
-                    _cmdInfo.Count = Convert.ToInt32(inputBuffer[5]);
+                    cmdInfo = new CommandParameters();
+                    cmdInfo.Address = Convert.ToInt32((inputBuffer[1] + (inputBuffer[2] * 256)));
+                    cmdInfo.CID = Convert.ToInt32(inputBuffer[3] + (inputBuffer[4] * 256));
+                    cmdInfo.CID1 = Convert.ToInt32(inputBuffer[3]);
+                    cmdInfo.CID2 = Convert.ToInt32(inputBuffer[4]);
+                    cmdInfo.RTN = Convert.ToInt32(inputBuffer[5]);
+                    cmdInfo.Count = Convert.ToInt32(inputBuffer[5]);
 
-                    _cmdInfo.DataLength = 0;
-                    if (((_cmdInfo.CID == IDEN_6B) | (_cmdInfo.CID == IDEN_6C)) && (_cmdInfo.RTN > 0))//只有识别才会返回数据
+                    cmdInfo.DataLength = 0;
+                    if (((cmdInfo.CID == IDEN_6B) | (cmdInfo.CID == IDEN_6C)) && (cmdInfo.RTN > 0))//只有识别才会返回数据
                     {
-                        _cmdInfo.DataLength = _cmdInfo.Count - 1;
-                        if (inputBuffer.Count < (6 + (_cmdInfo.DataLength)))
+                        cmdInfo.DataLength = cmdInfo.Count - 1;
+                        if (inputBuffer.Count < (6 + (cmdInfo.DataLength)))
                             break;
-                        _cmdInfo.DataBytes = ByteBuilder.GetData(inputBuffer, 6, _cmdInfo.DataLength);
-                        infoList.Add(_cmdInfo);
+                        cmdInfo.DataBytes = ByteBuilder.GetData(inputBuffer, 6, cmdInfo.DataLength);
+                        infoList.Add(cmdInfo);
                         retVal = true;
                     }
-                    else if ((_cmdInfo.CID == GET_6B) | (_cmdInfo.CID == SET_6B) | (_cmdInfo.CID == GET_6C) | (_cmdInfo.CID == SET_6C) && (_cmdInfo.RTN > 0))//只有识别才会返回数据
+                    else if ((cmdInfo.CID == GET_6B) | (cmdInfo.CID == SET_6B) | (cmdInfo.CID == GET_6C) | (cmdInfo.CID == SET_6C) && (cmdInfo.RTN > 0))//只有识别才会返回数据
                     {
-                        _cmdInfo.DataLength = _cmdInfo.Count - 1;
-                        if (inputBuffer.Count < (6 + (_cmdInfo.DataLength)))
+                        cmdInfo.DataLength = cmdInfo.Count - 1;
+                        if (inputBuffer.Count < (6 + (cmdInfo.DataLength)))
                             break;
-                        _cmdInfo.DataBytes = ByteBuilder.GetData(inputBuffer, 6, _cmdInfo.DataLength);
-                        infoList.Add(_cmdInfo);
+                        cmdInfo.DataBytes = ByteBuilder.GetData(inputBuffer, 6, cmdInfo.DataLength);
+                        infoList.Add(cmdInfo);
                         retVal = true;
                     }
-                    inputBuffer.RemoveRange(0, 6 + _cmdInfo.DataLength);
+                    inputBuffer.RemoveRange(0, 6 + cmdInfo.DataLength);
                 }
             }
             catch (Exception ex)
