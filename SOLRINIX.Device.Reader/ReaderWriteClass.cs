@@ -45,7 +45,7 @@ namespace SOLRINIX.Device.Reader
         /// True while a transport made by InitCommunication is still attached and subscribed, so
         /// UnInitCommunication knows there is something to release.
         /// </summary>
-        private static bool cAddNew = false;
+        private static bool mSioAttached = false;
         /// <summary>
         /// Set by DisConnect and checked by the information thread on its failure path.
         /// </summary>
@@ -117,21 +117,21 @@ namespace SOLRINIX.Device.Reader
             if (RxRspEventReceived != null)
                 RxRspEventReceived(sender, e);
             //解析
-            __ParseRsp(e.Protocol);
+            ParseRsp(e.Protocol);
         }
 
         /// <summary>
         /// 解析设备应答
         /// </summary>
         /// <param name="Data"></param>
-        private static void __ParseRsp(ProtocolStruct Data)
+        private static void ParseRsp(ProtocolStruct Data)
         {
             string deviceInfo;
             // Only reply code 0x82 is handled here; all other replies are left to the event
             // listeners.
             switch (Data.Code)
             {
-                case 0x82:      // 系统设置の读取(出厂参数)
+                case PassiveRcp.RCP_CMD_INFO:      // 系统设置の读取(出厂参数)
                     if (Data.Length > 0 && Data.Type == 0x00)
                     {
                         m_bAlive = true;
@@ -139,7 +139,7 @@ namespace SOLRINIX.Device.Reader
                         // index 18 for the mode, five at 19 for the version and five at 29 for the
                         // address. A reply shorter than 34 characters makes Substring throw, and
                         // an address that is not a number makes Convert.ToInt32 throw.
-                        deviceInfo = System.Text.Encoding.ASCII.GetString(Data.Payload, 0, (int)Data.Length);
+                        deviceInfo = System.Text.Encoding.ASCII.GetString(Data.Payload, 0, Data.Length);
                         Mode = deviceInfo.Substring(18, 1);
                         //串口处理读取到数据才会触发，先关闭再启用
                         mADRcp.RxRspParsed -= new EventHandler<ProtocolEventArg>(mRxRspEventReceived); 
@@ -189,7 +189,7 @@ namespace SOLRINIX.Device.Reader
             // The protocol object sends and receives through this transport, so mADRcp must
             // already exist from Init.
             mADRcp.Sio = mADSio;
-            cAddNew = true;
+            mSioAttached = true;
         }
 
         /// <summary>
@@ -200,12 +200,12 @@ namespace SOLRINIX.Device.Reader
             // Does nothing until InitCommunication has run once; after that it removes the
             // handler, then disposes the transport, waits for the information thread to end and
             // drops the transport.
-            if (!cAddNew) return;
+            if (!mSioAttached) return;
             mADSio.StatusConnected -= new EventHandler<ConnectEventArg>(mStatusConnected);
             mADSio.Dispose();
             if (monThread != null) monThread.Join();	//断开后线程自行退出，再置空
             mADSio = null;
-            cAddNew = false;
+            mSioAttached = false;
         }
 
         /// <summary>
