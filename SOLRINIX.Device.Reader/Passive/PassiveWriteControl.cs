@@ -62,16 +62,15 @@ namespace SOLRINIX.Device.Reader.Passive
             // Reader replies are handled inside this delegate, which runs on the UI thread through
             // Invoke. Invoke blocks until the delegate finishes, and an exception thrown inside it
             // comes back here, where it is only written to the console.
-            MethodInvoker d = null;
             string cCardNo = "";
             try
             {
-                if (d == null) d = delegate()
+                MethodInvoker d = delegate()
                 {
                     switch (Data.Code)
                     {
-                        case 0x10:		//取电子标签数据 - 后续数据帧
-                        case 0x11:		
+                        case PassiveRcp.RCP_CMD_EPC_IDEN:		//取电子标签数据 - 后续数据帧
+                        case PassiveRcp.RCP_CMD_EPC_MULT:		
                             // A read reply is shown only when it has data and its Type is 0x32 or
                             // 0x00; other replies are dropped without a message. GetNoForData
                             // decodes the payload from index 1 for the configured card type. A
@@ -79,7 +78,7 @@ namespace SOLRINIX.Device.Reader.Passive
                             // box keeps its previous text.
                             if (Data.Length > 0 && (Data.Type == 0x32 || Data.Type == 0x00))
                             {
-                                cCardNo = Bases.ConvertData.GetNoForData(Bases.IniSettings.CardType, Data.Payload, 1, (int)Data.Length);
+                                cCardNo = Bases.ConvertData.GetNoForData(Bases.IniSettings.CardType, Data.Payload, 1, Data.Length);
 
                                 if (cCardNo != null)
                                 {
@@ -92,13 +91,13 @@ namespace SOLRINIX.Device.Reader.Passive
                                 }
                             }
                             break;
-                        case 0x12:		//写电子标签
+                        case PassiveRcp.RCP_CMD_EPC_RW:		//写电子标签
                             // A 0x12 reply is handled by its contents. With data and Type 0 it is
                             // decoded like a read reply. With no data and Type 0 it counts as a
                             // finished write. Any other Type changes nothing on screen.
                             if (Data.Length > 0 && Data.Type == 0x00)
                             {
-                                cCardNo = Bases.ConvertData.GetNoForData(Bases.IniSettings.CardType, Data.Payload, 1, (int)Data.Length);
+                                cCardNo = Bases.ConvertData.GetNoForData(Bases.IniSettings.CardType, Data.Payload, 1, Data.Length);
                                 if (cCardNo != null)
                                 {
                                     txtOldVehicleNo.Text = cCardNo;
@@ -122,7 +121,7 @@ namespace SOLRINIX.Device.Reader.Passive
                                 }
                             }
                             break;
-                        case 0x30:		//电子标签加密 - 加密
+                        case PassiveRcp.RCP_CMD_SECRET:		//电子标签加密 - 加密
                             // Type 0 is the only success value for the lock reply; any other value
                             // tells the operator to retry with F8.
                             if (Data.Type == 0)//加密成功
@@ -138,9 +137,9 @@ namespace SOLRINIX.Device.Reader.Passive
                 };
                 this.Invoke(d);		// 向控件提交一个任务，显示收到的结果 
             }
-            catch (Exception ert)
+            catch (Exception ex)
             {
-                Console.WriteLine(ert);
+                Console.WriteLine(ex);
             }
         }
 
