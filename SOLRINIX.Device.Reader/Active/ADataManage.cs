@@ -23,7 +23,6 @@ namespace SOLRINIX.Device.Reader.Active
         private bool InputManage(ref List<byte> iData)
         {
             List<CommandParameters> CmdInfo = new List<CommandParameters>();
-            CommandParameters cmdInfo = new CommandParameters();
             bool result = InputManage(ref iData, ref CmdInfo);
             if (result && CommandReceived != null)
             {
@@ -75,7 +74,7 @@ namespace SOLRINIX.Device.Reader.Active
                     cmdInfo.CID2 = Convert.ToInt32(iData[4]);
                     cmdInfo.RTN = Convert.ToInt32(iData[4]);
                     cmdInfo.DataLength = Convert.ToInt32(iData[5]);
-                    if ((cmdInfo.CID1 == 0xB2 || cmdInfo.CID1 == 0xB1) && cmdInfo.DataLength > 0)
+                    if ((cmdInfo.CID1 == ActiveRcp.RCP_CMD_CARDMULT || cmdInfo.CID1 == ActiveRcp.RCP_CMD_CARDCODE) && cmdInfo.DataLength > 0)
                     {
                         if (iData.Count < (ActiveRcp.LEN_SEVEN + cmdInfo.DataLength))
                         {
@@ -101,7 +100,6 @@ namespace SOLRINIX.Device.Reader.Active
         public static bool InputManage(ref List<byte> iData, ref List<CardParameters> oCardInfo)
         {
             List<CommandParameters> CmdInfo = new List<CommandParameters>();
-            CardParameters cardInfo = new CardParameters();
             oCardInfo = new List<CardParameters>();
 
 
@@ -118,7 +116,6 @@ namespace SOLRINIX.Device.Reader.Active
         public static bool InputManageLowVesion(ref List<byte> iData, ref List<CardParameters> oCardInfo)
         {
             List<CommandParameters> CmdInfo = new List<CommandParameters>();
-            CardParameters cardInfo = new CardParameters();
             oCardInfo = new List<CardParameters>();
 
 
@@ -135,16 +132,14 @@ namespace SOLRINIX.Device.Reader.Active
         public static bool InputManage(CommandParameters iCmdInfo, ref List<CardParameters> oCardInfo)
         {
             bool result = false;
-            CardParameters cardInfo = new CardParameters();
             int i = 0;
             byte alarmdata = 0;
             int alarm = 0;
             int count = 0;
-            i = 0;
             switch (iCmdInfo.CID1)
             {
-                case 0xB1:
-                case 0xB2:
+                case ActiveRcp.RCP_CMD_CARDCODE:
+                case ActiveRcp.RCP_CMD_CARDMULT:
                     while (i < iCmdInfo.DataBytes.Length)
                     {
                         count++;
@@ -168,8 +163,7 @@ namespace SOLRINIX.Device.Reader.Active
                                     Antenna = 1,
                                     DataBytes = ByteBuilder.GetData(iCmdInfo.DataBytes, i, datalen),
                                 };
-                                cardInfo = tmp;
-                                oCardInfo.Add(cardInfo);
+                                oCardInfo.Add(tmp);
                                 i += datalen;
                                 result = true;
                             }
@@ -190,13 +184,12 @@ namespace SOLRINIX.Device.Reader.Active
         public static bool InputManageLowVesion(CommandParameters iCmdInfo, ref List<CardParameters> oCardInfo)
         {
             bool result = false;
-            CardParameters cardInfo = new CardParameters();
             byte alarmdata = 0;
             int alarm = 0;
             int count = 0;
             switch (iCmdInfo.CID1)
             {
-                case 0xB1:
+                case ActiveRcp.RCP_CMD_CARDCODE:
                     if (IsAlarm)
                     {
                         alarmdata = iCmdInfo.DataBytes[0];
@@ -213,20 +206,19 @@ namespace SOLRINIX.Device.Reader.Active
                         Antenna = 1,
                         DataBytes = iCmdInfo.DataBytes,
                     };
-                    cardInfo = tmp;
-                    oCardInfo.Add(cardInfo);
+                    oCardInfo.Add(tmp);
                     result = true;
                     break;
-                case 0xB2:
+                case ActiveRcp.RCP_CMD_CARDMULT:
                     count = iCmdInfo.DataBytes.Length / 4;
                     int len = 4;
-                    for (int iii = 0; iii < count; iii++)
+                    for (int i = 0; i < count; i++)
                     {
                         try
                         {
-                            alarmdata = iCmdInfo.DataBytes[iii * len];
+                            alarmdata = iCmdInfo.DataBytes[i * len];
                             alarm = (alarmdata & 0x80) > 0 ? 1 : 0;
-                            iCmdInfo.DataBytes[iii * len] = Convert.ToByte(alarmdata & 0x7F);
+                            iCmdInfo.DataBytes[i * len] = Convert.ToByte(alarmdata & 0x7F);
                             CardParameters tmp2 = new CardParameters()
                             {
                                 Name = iCmdInfo.Name,
@@ -235,10 +227,9 @@ namespace SOLRINIX.Device.Reader.Active
                                 Count = count,
                                 Length = len,
                                 Antenna = 1,
-                                DataBytes = ByteBuilder.GetData(iCmdInfo.DataBytes, iii * len, len),
+                                DataBytes = ByteBuilder.GetData(iCmdInfo.DataBytes, i * len, len),
                             };
-                            cardInfo = tmp2;
-                            oCardInfo.Add(cardInfo);
+                            oCardInfo.Add(tmp2);
                             result = true;
                         }
                         catch (Exception e)

@@ -56,7 +56,6 @@ namespace SOLRINIX.Device.Reader.Passive
         public bool InputManage(ref List<byte> iData)
         {
             List<CommandParameters> tCmdBuf = new List<CommandParameters>();
-            CommandParameters tmpOneCmd = new CommandParameters();
             //调用全局方法，处理缓存。
             bool result = InputManage(ref iData, ref tCmdBuf);
             if (result && CommandReceived != null)
@@ -82,17 +81,17 @@ namespace SOLRINIX.Device.Reader.Passive
             oCmdInfo = new List<CommandParameters>();
             try
             {
-                while (7 <= iData.Count)
+                while (PassiveRcp.LEN_PROTOCOL_MIN <= iData.Count)
                 {
-                    while (0xCC != iData[0])//接收到的首字节没有0xcc
+                    while (PassiveRcp.SOI_RECIVE != iData[0])//接收到的首字节没有0xcc
                     {
                         iData.RemoveAt(0);//删除首字节
-                        if (7 > iData.Count)//缓存中少于最小数目
+                        if (PassiveRcp.LEN_PROTOCOL_MIN > iData.Count)//缓存中少于最小数目
                         {
                             break;//退出循环
                         }
                     }
-                    if (7 > iData.Count)//缓存中少于最小数目
+                    if (PassiveRcp.LEN_PROTOCOL_MIN > iData.Count)//缓存中少于最小数目
                     {
                         break;//退出循环
                     }
@@ -107,62 +106,62 @@ namespace SOLRINIX.Device.Reader.Passive
                     tmpCmdInfo.Length = tmpCmdInfo.Count - 1;
                     tmpCmdInfo.DataLength = 0;
                     //读卡命令返回
-                    if (0x11 == tmpCmdInfo.CID1 ||
-                        0x22 == tmpCmdInfo.CID1)
+                    if (PassiveRcp.RCP_CMD_EPC_MULT == tmpCmdInfo.CID1 ||
+                        PassiveRcp.RCP_CMD_EPC_APPOINT == tmpCmdInfo.CID1)
                     {
                         if (0 < tmpCmdInfo.Count)
                         {
                             tmpCmdInfo.Length = Convert.ToInt32(iData[6]);
                             tmpCmdInfo.DataLength = tmpCmdInfo.Count * tmpCmdInfo.Length;
                             tmpCmdInfo.RTN = 0;
-                            if (iData.Count < 7 + tmpCmdInfo.DataLength)
+                            if (iData.Count < PassiveRcp.LEN_SEVEN + tmpCmdInfo.DataLength)
                             {
                                 break;
                             }
-                            tmpCmdInfo.DataBytes = ByteBuilder.GetData(iData, 7, tmpCmdInfo.DataLength);
+                            tmpCmdInfo.DataBytes = ByteBuilder.GetData(iData, PassiveRcp.LEN_SEVEN, tmpCmdInfo.DataLength);
                             oCmdInfo.Add(tmpCmdInfo);
                             bResult = true;
                         }
                     }
-                    else if ((0x01 == tmpCmdInfo.CID1 ||
-                              0x10 == tmpCmdInfo.CID1) && 0 < tmpCmdInfo.Count)
+                    else if ((PassiveRcp.RCP_CMD_ISO6B_IDEN == tmpCmdInfo.CID1 ||
+                              PassiveRcp.RCP_CMD_EPC_IDEN == tmpCmdInfo.CID1) && 0 < tmpCmdInfo.Count)
                     {
                         tmpCmdInfo.DataLength = tmpCmdInfo.Count;
                         tmpCmdInfo.Count = 1;
                         tmpCmdInfo.RTN = 0;
-                        if (iData.Count < 7 + tmpCmdInfo.DataLength)
+                        if (iData.Count < PassiveRcp.LEN_SEVEN + tmpCmdInfo.DataLength)
                         {
                             break;
                         }
-                        tmpCmdInfo.DataBytes = ByteBuilder.GetData(iData, 6, tmpCmdInfo.DataLength);
+                        tmpCmdInfo.DataBytes = ByteBuilder.GetData(iData, PassiveRcp.LEN_SIX, tmpCmdInfo.DataLength);
                         oCmdInfo.Add(tmpCmdInfo);
                         bResult = true;
                     }
-                    else if (0x82 == tmpCmdInfo.CID1 ||
-                             0x12 == tmpCmdInfo.CID1 ||
-                             0x81 == tmpCmdInfo.CID1 ||
-                             0x30 == tmpCmdInfo.CID1 ||
-                             0x31 == tmpCmdInfo.CID1 ||
-                             0xBD == tmpCmdInfo.CID1)
+                    else if (PassiveRcp.RCP_CMD_INFO == tmpCmdInfo.CID1 ||
+                             PassiveRcp.RCP_CMD_EPC_RW == tmpCmdInfo.CID1 ||
+                             PassiveRcp.RCP_CMD_PARA == tmpCmdInfo.CID1 ||
+                             PassiveRcp.RCP_CMD_SECRET == tmpCmdInfo.CID1 ||
+                             PassiveRcp.RCP_CMD_OUTCARD == tmpCmdInfo.CID1 ||
+                             PassiveRcp.RCP_CMD_USBPARA == tmpCmdInfo.CID1)
                     {
                         tmpCmdInfo.DataLength = tmpCmdInfo.Count;
                         tmpCmdInfo.Count = 1;
-                        if (iData.Count < 7 + tmpCmdInfo.DataLength)
+                        if (iData.Count < PassiveRcp.LEN_SEVEN + tmpCmdInfo.DataLength)
                         {
                             break;
                         }
-                        tmpCmdInfo.DataBytes = ByteBuilder.GetData(iData, 6, tmpCmdInfo.DataLength);
+                        tmpCmdInfo.DataBytes = ByteBuilder.GetData(iData, PassiveRcp.LEN_SIX, tmpCmdInfo.DataLength);
                         oCmdInfo.Add(tmpCmdInfo);
                         bResult = true;
                     }
                     if (oCmdInfo.Contains(tmpCmdInfo))
                     {
                         //处理完后去除缓存冗余数据
-                        iData.RemoveRange(0, 7 + tmpCmdInfo.DataLength);
+                        iData.RemoveRange(0, PassiveRcp.LEN_SEVEN + tmpCmdInfo.DataLength);
                     }
                     else
                     {
-                        iData.RemoveRange(0, 6);
+                        iData.RemoveRange(0, PassiveRcp.LEN_SIX);
                     }
                 }
             }
@@ -181,7 +180,6 @@ namespace SOLRINIX.Device.Reader.Passive
         public static bool InputManage(ref List<byte> iData, ref List<CardParameters> oCardInfo)
         {
             List<CommandParameters> tCmdBuf = new List<CommandParameters>();
-            CardParameters tmpOneCard = new CardParameters();
             oCardInfo = new List<CardParameters>();
             bool bResult = InputManage(ref iData, ref tCmdBuf);
             if (tCmdBuf.Count == 0) return false;
@@ -201,11 +199,10 @@ namespace SOLRINIX.Device.Reader.Passive
         public static bool InputManage(CommandParameters iCmdInfo, ref List<CardParameters> oCardInfo)
         {
             bool bResult = false;
-            CardParameters tmpOneCard = new CardParameters();
             switch (iCmdInfo.CID1)
             {
-                case 0x11:
-                case 0x22:
+                case PassiveRcp.RCP_CMD_EPC_MULT:
+                case PassiveRcp.RCP_CMD_EPC_APPOINT:
                     for (int i = 0; i < iCmdInfo.Count; i++)
                     {
                         try
@@ -222,8 +219,7 @@ namespace SOLRINIX.Device.Reader.Passive
                                 tmp.Antenna = iCmdInfo.DataBytes[i * iCmdInfo.Length];
                                 tmp.DataBytes = ByteBuilder.GetData(iCmdInfo.DataBytes, i * iCmdInfo.Length + 1, iCmdInfo.Length - 2);
 
-                                tmpOneCard = tmp;
-                                oCardInfo.Add(tmpOneCard);
+                                oCardInfo.Add(tmp);
                                 bResult = true;
                             }
                         }
@@ -234,8 +230,8 @@ namespace SOLRINIX.Device.Reader.Passive
                     }
                     break;
 
-                case 0x01:
-                case 0x10:
+                case PassiveRcp.RCP_CMD_ISO6B_IDEN:
+                case PassiveRcp.RCP_CMD_EPC_IDEN:
                     CardParameters tmpCard = new CardParameters();
                     tmpCard.Name = iCmdInfo.Name;
                     tmpCard.Address = iCmdInfo.Address;
@@ -245,8 +241,7 @@ namespace SOLRINIX.Device.Reader.Passive
                     tmpCard.Antenna = iCmdInfo.DataBytes[0];
                     tmpCard.DataBytes = ByteBuilder.GetData(iCmdInfo.DataBytes, 1, iCmdInfo.Length);
 
-                    tmpOneCard = tmpCard;
-                    oCardInfo.Add(tmpOneCard);
+                    oCardInfo.Add(tmpCard);
                     bResult = true;
                     break;
             }
