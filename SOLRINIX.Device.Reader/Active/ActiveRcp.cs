@@ -37,26 +37,26 @@ namespace SOLRINIX.Device.Reader.Active
         public const int LEN_SEVEN = 7;
         public const int SOI_SEND = 0x7C;
         public const int SOI_RECIVE = 0xCC;
-        public const byte RCP_CMD_INFO = (byte)0xB0;
-        public const byte RCP_CMD_ADDRESS = (byte)0xB3;
-        public const byte RCP_CMD_PARA = (byte)0x80;
-        public const byte RCP_CMD_SENIOR = (byte)0xB5;
-        public const byte RCP_CMD_CARDDATA = (byte)0xA4;
-        public const byte RCP_CMD_CANBUS = (byte)0xB8;
-        public const byte RCP_CMD_TCPIP = (byte)0xB9;
-        public const byte RCP_CMD_SYRIS = (byte)0xBA;
-        public const byte RCP_CMD_REMOTE = (byte)0xC0;
-        public const byte RCP_CMD_INITSYRIS = (byte)0x8D;
-        public const byte RCP_CMD_SOFTRESET = (byte)0x8F;
-        public const byte RCP_CMD_SEARCH = (byte)0xA1;
-        public const byte RCP_CMD_CARDCODE = (byte)0xB1;
-        public const byte RCP_CMD_CARDMULT = (byte)0xB2;
-        public const byte RCP_CMD_CARDPARA = (byte)0xB4;
+        public const byte RCP_CMD_INFO = 0xB0;
+        public const byte RCP_CMD_ADDRESS = 0xB3;
+        public const byte RCP_CMD_PARA = 0x80;
+        public const byte RCP_CMD_SENIOR = 0xB5;
+        public const byte RCP_CMD_CARDDATA = 0xA4;
+        public const byte RCP_CMD_CANBUS = 0xB8;
+        public const byte RCP_CMD_TCPIP = 0xB9;
+        public const byte RCP_CMD_SYRIS = 0xBA;
+        public const byte RCP_CMD_REMOTE = 0xC0;
+        public const byte RCP_CMD_INITSYRIS = 0x8D;
+        public const byte RCP_CMD_SOFTRESET = 0x8F;
+        public const byte RCP_CMD_SEARCH = 0xA1;
+        public const byte RCP_CMD_CARDCODE = 0xB1;
+        public const byte RCP_CMD_CARDMULT = 0xB2;
+        public const byte RCP_CMD_CARDPARA = 0xB4;
         //无线升级
-        public const byte RCP_CMD_WIFI_DOWNLOAD = (byte)0xE7;
-        public const byte RCP_CMD_WIFI_PUB = (byte)0xE8;
-        public const byte RCP_CMD_WIFI_STA = (byte)0xE9;
-        public const byte RCP_CMD_WIFI_AP = (byte)0xEA;
+        public const byte RCP_CMD_WIFI_DOWNLOAD = 0xE7;
+        public const byte RCP_CMD_WIFI_PUB = 0xE8;
+        public const byte RCP_CMD_WIFI_STA = 0xE9;
+        public const byte RCP_CMD_WIFI_AP = 0xEA;
 
         public const byte RCP_TYPE_AUTO_GET = 0x21;
         public const byte RCP_MSG_SENIOR_SET = 0x21;
@@ -66,12 +66,12 @@ namespace SOLRINIX.Device.Reader.Active
 
         static byte XorCheckSum(byte[] buff, int start, int len)
         {
-            return (byte)ByteBuilder.XOR(buff, start, len);
+            return ByteBuilder.XOR(buff, start, len);
         }
 
         static byte XorCheckSum(List<byte> buff, int start, int len)
         {
-            return (byte)ByteBuilder.XOR(buff, start, len);
+            return ByteBuilder.XOR(buff, start, len);
         }
 
         public static byte[] GetInformation()
@@ -82,7 +82,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_INFO);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0x00);//APP_TYPE
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -95,7 +95,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_PARA);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -103,13 +103,13 @@ namespace SOLRINIX.Device.Reader.Active
         {//设置基本设置
             ByteBuilder bb = new ByteBuilder();
             bb.Append((byte)SOI_SEND);
-            bb.Append((byte)(address % 256)); ;
+            bb.Append((byte)(address % 256));
             bb.Append((byte)(address / 256));
             bb.Append(RCP_CMD_PARA);
             bb.Append(RCP_MSG_SENIOR_SET);
             bb.Append((byte)para.Length);
             bb.Append(para);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -122,7 +122,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_SENIOR);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -136,7 +136,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)1);
             bb.Append(key);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -150,7 +150,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_SET);
             bb.Append((byte)iPara.Length);
             bb.Append(iPara);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -163,7 +163,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_TCPIP);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -177,7 +177,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_SET);
             bb.Append((byte)para.Length);
             bb.Append(para);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -190,7 +190,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_CANBUS);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -204,7 +204,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_SET);
             bb.Append((byte)para.Length);
             bb.Append(para);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -212,12 +212,12 @@ namespace SOLRINIX.Device.Reader.Active
         {
             ByteBuilder bb = new ByteBuilder();
             bb.Append((byte)SOI_SEND);
-            bb.Append((byte)ADDR_PUB);
-            bb.Append((byte)ADDR_PUB);
+            bb.Append(ADDR_PUB);
+            bb.Append(ADDR_PUB);
             bb.Append(RCP_CMD_ADDRESS);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0x00);//APP_TYPE
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -232,7 +232,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append((sbyte)0x02);//APP_TYPE
             bb.Append((byte)(paraAddr % 256));
             bb.Append((byte)(paraAddr / 256));
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -248,7 +248,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_SET);
             bb.Append((sbyte)0x01);//APP_TYPE
             bb.Append(para);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -261,7 +261,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_SOFTRESET);
             bb.Append(RCP_MSG_SENIOR_SET);
             bb.Append((sbyte)0x00);//APP_TYPE
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -274,7 +274,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_CARDCODE);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0x00);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -288,7 +288,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)1);//APP_TYPE
             bb.Append((byte)count); //max count
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -317,7 +317,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_SET);
             bb.Append((byte)iPara.Length);
             bb.Append(iPara);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -336,7 +336,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append((byte)(iCard >> 8));
             bb.Append((byte)(iCard));
             bb.Append(iPara);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -355,7 +355,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append((byte)(iCard >> 8));
             bb.Append((byte)(iCard));
             bb.Append(iPara);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -368,7 +368,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_CMD_CARDPARA);
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)0);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -382,7 +382,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(RCP_MSG_SENIOR_GET);
             bb.Append((sbyte)1);//APP_TYPE
             bb.Append(key);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -405,7 +405,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(start);
             bb.Append(length);
             bb.Append(iData);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -427,7 +427,7 @@ namespace SOLRINIX.Device.Reader.Active
             bb.Append(iCard);
             bb.Append(start);
             bb.Append(length);
-            bb.Append(XorCheckSum(bb.GetByteArray(), 0, (int)bb.Length));
+            bb.Append(XorCheckSum(bb.GetByteArray(), 0, bb.Length));
             return bb.GetByteArray();
         }
 
@@ -471,27 +471,26 @@ namespace SOLRINIX.Device.Reader.Active
             if (0 != nIndex)
             {
                 bb = new ByteBuilder();
-                bb.Append(m_oByteRxPkt.GetByteArray(nIndex, (int)m_oByteRxPkt.Length -
+                bb.Append(m_oByteRxPkt.GetByteArray(nIndex, m_oByteRxPkt.Length -
                     nIndex));
                 m_oByteRxPkt.Clear();
                 m_oByteRxPkt.Append(bb.GetByteArray());
             }
             while (m_oByteRxPkt.Length >= LEN_PROTOCOL_MIN)
             {
-                int DataLength = (int)m_oByteRxPkt.GetAt(INDEX_LENGTH);
+                int DataLength = m_oByteRxPkt.GetAt(INDEX_LENGTH);
                 if (m_oByteRxPkt.Length >= DataLength + LEN_PROTOCOL_MIN)
                 {
                     m_bRcpReceivedPacket = true;
                     //result packet 
                     #region
-                    bb = new ByteBuilder();
-                    bb = new ByteBuilder((byte[])m_oByteRxPkt.GetByteArray(0, DataLength + LEN_PROTOCOL_MIN)); //structure请求包   
+                    bb = new ByteBuilder(m_oByteRxPkt.GetByteArray(0, DataLength + LEN_PROTOCOL_MIN)); //structure请求包   
                     RcpLog(ByteBuilder.BytesToStruct<ProtocolStruct>(bb.GetByteArray()));
                     ParseMsgRspType(ByteBuilder.BytesToStruct<ProtocolStruct>(bb.GetByteArray()));
                     bb.Clear();
                     if (m_oByteRxPkt.Length - (DataLength + LEN_PROTOCOL_MIN) > 0)
-                        bb.Append(m_oByteRxPkt.GetByteArray((int)(DataLength + LEN_PROTOCOL_MIN),
-                            (int)(m_oByteRxPkt.Length - (DataLength + LEN_PROTOCOL_MIN))));   //结果包  
+                        bb.Append(m_oByteRxPkt.GetByteArray(DataLength + LEN_PROTOCOL_MIN,
+                            m_oByteRxPkt.Length - (DataLength + LEN_PROTOCOL_MIN)));   //结果包  
                     m_oByteRxPkt.Clear();
                     m_oByteRxPkt.Append(bb.GetByteArray());
                     #endregion
