@@ -270,9 +270,7 @@ namespace SOLRINIX.Device.Reader.Passive
         /// <returns></returns>
         public static byte XorCheckSum(byte[] buff, int start, int len)
         {
-            int cs = ByteBuilder.XOR(buff, start, len);
-
-            return (byte)cs;
+            return ByteBuilder.XOR(buff, start, len);
         }
 
         /// <summary>
@@ -284,9 +282,7 @@ namespace SOLRINIX.Device.Reader.Passive
         /// <returns></returns>
         public static byte XorCheckSum(List<byte> buff, int start, int len)
         {
-            int cs = ByteBuilder.XOR(buff, start, len);
-
-            return (byte)cs;
+            return ByteBuilder.XOR(buff, start, len);
         }
 
 
@@ -302,8 +298,8 @@ namespace SOLRINIX.Device.Reader.Passive
 
             bytes.Append((byte)SOI_SEND);                   // 帧头
             bytes.Append((ushort)0xFFFF);                           // 地址
-            bytes.Append((byte)RCP_CMD_INFO);                  // 命令字
-            bytes.Append((byte)RCP_MSG_GET);                  // 类型
+            bytes.Append(RCP_CMD_INFO);                  // 命令字
+            bytes.Append(RCP_MSG_GET);                  // 类型
 
             bytes.Append((sbyte)0x00);
 
@@ -323,8 +319,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_PARA);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);					// 类型
+            bytes.Append(RCP_CMD_PARA);					// 命令字
+            bytes.Append(RCP_MSG_GET);					// 类型
             bytes.Append((sbyte)0x00);
 
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
@@ -347,8 +343,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_PARA);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_PARA);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)para.Length);
             bytes.Append(para);
@@ -372,8 +368,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_TCPIP);					// 命令字
-            bytes.Append((byte)RCP_CMD_EPC_APPOINT);					// 类型
+            bytes.Append(RCP_CMD_TCPIP);					// 命令字
+            bytes.Append(RCP_MSG_SENIOR_GET);					// 类型
             bytes.Append((sbyte)0x00);
 
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
@@ -394,8 +390,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_TCPIP);					// 命令字
-            bytes.Append((byte)RCP_MSG_SENIOR_SET);					// 类型
+            bytes.Append(RCP_CMD_TCPIP);					// 命令字
+            bytes.Append(RCP_MSG_SENIOR_SET);					// 类型
 
             bytes.Append((byte)para.Length);
             bytes.Append(para);
@@ -418,8 +414,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_CANBUS);					// 命令字
-            bytes.Append((byte)RCP_CMD_EPC_APPOINT);					// 类型
+            bytes.Append(RCP_CMD_CANBUS);					// 命令字
+            bytes.Append(RCP_MSG_SENIOR_GET);					// 类型
             bytes.Append((sbyte)0x00);
 
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
@@ -440,8 +436,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_CANBUS);					// 命令字
-            bytes.Append((byte)RCP_MSG_SENIOR_SET);					// 类型
+            bytes.Append(RCP_CMD_CANBUS);					// 命令字
+            bytes.Append(RCP_MSG_SENIOR_SET);					// 类型
 
             bytes.Append((byte)para.Length);
             bytes.Append(para);
@@ -464,8 +460,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_SYRIS);					// 命令字
-            bytes.Append((byte)RCP_CMD_EPC_APPOINT);					// 类型
+            bytes.Append(RCP_CMD_SYRIS);					// 命令字
+            bytes.Append(RCP_MSG_SENIOR_GET);					// 类型
             bytes.Append((sbyte)0x00);
 
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
@@ -486,8 +482,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_SYRIS);					// 命令字
-            bytes.Append((byte)RCP_MSG_SENIOR_SET);					// 类型
+            bytes.Append(RCP_CMD_SYRIS);					// 命令字
+            bytes.Append(RCP_MSG_SENIOR_SET);					// 类型
 
             bytes.Append((byte)para.Length);
             bytes.Append(para);
@@ -510,8 +506,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_EPC_IDEN);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);						// 类型
+            bytes.Append(RCP_CMD_EPC_IDEN);					// 命令字
+            bytes.Append(RCP_MSG_GET);						// 类型
 
             bytes.Append((sbyte)0x00);
 
@@ -541,7 +537,7 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
             bytes.Append((sbyte)RCP_CMD_EPC_RW);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);					// 类型
+            bytes.Append(RCP_MSG_GET);					// 类型
 
             bytes.Append((byte)0x03);						// 长度
             bytes.Append(mem);								// 存储区
@@ -574,7 +570,7 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
             bytes.Append((sbyte)RCP_CMD_EPC_RW);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)(0x03 + len * 2));						// 数据长度
             bytes.Append(mem);								// 存储区
@@ -605,8 +601,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_EPC_MULT);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);						// 类型
+            bytes.Append(RCP_CMD_EPC_MULT);					// 命令字
+            bytes.Append(RCP_MSG_GET);						// 类型
 
             bytes.Append((sbyte)0x00);
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
@@ -636,11 +632,11 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
             bytes.Append((sbyte)RCP_CMD_EPC_APPOINT);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);					// 类型
+            bytes.Append(RCP_MSG_GET);					// 类型
 
 
             bytes.Append((byte)(0x04 + appointLen));						// 数据长度
-            bytes.Append((byte)appointLen);								// 指定字节长度
+            bytes.Append(appointLen);								// 指定字节长度
 
             byte tempb = 0;
             for (int i = 0; i < appointLen; i++)
@@ -657,8 +653,8 @@ namespace SOLRINIX.Device.Reader.Passive
                 bytes.Append(tempb);
             }
 
-            bytes.Append((byte)mem);							// 存储区
-            bytes.Append((byte)state);							// 起始地址
+            bytes.Append(mem);							// 存储区
+            bytes.Append(state);							// 起始地址
             bytes.Append((byte)len);								// 长度
 
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
@@ -686,10 +682,10 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
             bytes.Append((sbyte)RCP_CMD_EPC_APPOINT);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)(0x04 + len * 2 + appointLen));						// 数据长度
-            bytes.Append((byte)appointLen);								// 指定字节长度
+            bytes.Append(appointLen);								// 指定字节长度
 
             byte tempb = 0;
             for (int i = 0; i < appointLen; i++)
@@ -706,8 +702,8 @@ namespace SOLRINIX.Device.Reader.Passive
                 bytes.Append(tempb);
             }
 
-            bytes.Append((byte)mem);							// 存储区
-            bytes.Append((byte)state);							// 起始地址
+            bytes.Append(mem);							// 存储区
+            bytes.Append(state);							// 起始地址
             bytes.Append((byte)len);								// 长度
             bytes.Append(data);								// 数据
 
@@ -733,8 +729,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_ISO6B_IDEN);				// 命令字
-            bytes.Append((byte)RCP_MSG_GET);						// 类型
+            bytes.Append(RCP_CMD_ISO6B_IDEN);				// 命令字
+            bytes.Append(RCP_MSG_GET);						// 类型
 
             bytes.Append((sbyte)0x00);
 
@@ -759,7 +755,7 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
             bytes.Append((sbyte)RCP_CMD_ISO6B_RW);				// 命令字
-            bytes.Append((byte)RCP_MSG_GET);					// 类型
+            bytes.Append(RCP_MSG_GET);					// 类型
 
             bytes.Append((byte)0x02);						// 长度
             bytes.Append(state);							// 起始地址
@@ -786,7 +782,7 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
             bytes.Append((sbyte)RCP_CMD_ISO6B_RW);				// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)(0x02 + length));						// 数据长度
             bytes.Append(state);							// 起始地址
@@ -812,8 +808,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_SECRET);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_SECRET);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((sbyte)0x00);
 
@@ -834,8 +830,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_INITSYRIS);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_INITSYRIS);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)para.Length);						// 参数长度
             bytes.Append(para);
@@ -857,8 +853,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_SOFTRESET);				// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_SOFTRESET);				// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((sbyte)0x00);
 
@@ -881,8 +877,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)(address));								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_INFO);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_INFO);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)0x02);						// 长度
             bytes.Append((byte)(paraAddr));							// 地址
@@ -907,12 +903,12 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_REMOTE);					// 命令字
-            bytes.Append((byte)RCP_MSG_SENIOR_SET);					// 类型
+            bytes.Append(RCP_CMD_REMOTE);					// 命令字
+            bytes.Append(RCP_MSG_SENIOR_SET);					// 类型
 
             bytes.Append((byte)0x02);						// Num
-            bytes.Append((byte)position);							// Data
-            bytes.Append((byte)state);							// Data
+            bytes.Append(position);							// Data
+            bytes.Append(state);							// Data
 
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
 
@@ -931,8 +927,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_TIME);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);					// 类型
+            bytes.Append(RCP_CMD_TIME);					// 命令字
+            bytes.Append(RCP_MSG_GET);					// 类型
 
             bytes.Append((sbyte)0x00);
 
@@ -955,8 +951,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_TIME);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_TIME);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)para.Length);						// 长度
             bytes.Append(para);
@@ -980,8 +976,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_USBPOWER);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_USBPOWER);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)1);						// Length
             bytes.Append(state);		//Data
@@ -1003,8 +999,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_USBPARA);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_USBPARA);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)state.Length);						// Length
             bytes.Append(state);		//Data
@@ -1025,8 +1021,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_USBPARA);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);					// 类型
+            bytes.Append(RCP_CMD_USBPARA);					// 命令字
+            bytes.Append(RCP_MSG_GET);					// 类型
 
             bytes.Append((byte)1);						// Length
             bytes.Append(index);		//Data
@@ -1050,8 +1046,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));						// 地址
-            bytes.Append((byte)RCP_CMD_OUTCARD);					// 命令字
-            bytes.Append((byte)RCP_MSG_SET);					// 类型
+            bytes.Append(RCP_CMD_OUTCARD);					// 命令字
+            bytes.Append(RCP_MSG_SET);					// 类型
 
             bytes.Append((byte)0x03);						// 数据长度
             bytes.Append(mode);								// 模式
@@ -1075,8 +1071,8 @@ namespace SOLRINIX.Device.Reader.Passive
             bytes.Append((byte)SOI_SEND);						// 帧头
             bytes.Append((byte)address);								// 地址
             bytes.Append((byte)(address / 256));								// 地址
-            bytes.Append((byte)RCP_CMD_OUTCARD);					// 命令字
-            bytes.Append((byte)RCP_MSG_GET);					// 类型
+            bytes.Append(RCP_CMD_OUTCARD);					// 命令字
+            bytes.Append(RCP_MSG_GET);					// 类型
 
             bytes.Append((sbyte)0x00);
             bytes.Append(XorCheckSum(bytes.GetByteArray(), 0, bytes.Length));
@@ -1201,16 +1197,14 @@ namespace SOLRINIX.Device.Reader.Passive
                 }
                 if (m_oByteRxPkt.Length >= nProLen + LEN_SEVEN)
                 {
-                    byteTemp = new ByteBuilder();
-
                     byteTemp = new ByteBuilder(m_oByteRxPkt.GetByteArray(0, nProLen + LEN_SEVEN));
 
                     #region ADRcpRspFormatSIO
                     m_bRcpReceivedPacket = true;
 
-                    RcpLog(ByteBuilder.BytesToStruct<SOLRINIX.Device.Reader.Passive.ProtocolStruct>(byteTemp.GetByteArray()));
+                    RcpLog(ByteBuilder.BytesToStruct<ProtocolStruct>(byteTemp.GetByteArray()));
 
-                    ParseMsgRspType(ByteBuilder.BytesToStruct<SOLRINIX.Device.Reader.Passive.ProtocolStruct>(byteTemp.GetByteArray()));
+                    ParseMsgRspType(ByteBuilder.BytesToStruct<ProtocolStruct>(byteTemp.GetByteArray()));
 
                     #endregion
 
