@@ -261,7 +261,7 @@ namespace SOLRINIX.Device.Reader.Phychips
                     {
                         m_bRcpReceivedPacket = true;
                         ByteBuilder rcp = new ByteBuilder(m_oByteRxPkt.GetByteArray(0, PhychipsRcp.LEN_PROTOCOL_MIN + nPayloadLen));
-                        if (m_oByteRxPkt.GetAt(3) != 0xB1)
+                        if (m_oByteRxPkt.GetAt(INDEX_CODE) != RCP_CMD_SET_DOWNLOAD)
                             RcpLog(ByteBuilder.BytesToStruct<ProtocolStruct>(rcp.GetByteArray()));
                         ParseMsgRspType(ByteBuilder.BytesToStruct<ProtocolStruct>(rcp.GetByteArray()));
                         rcp.Clear();
