@@ -9,7 +9,7 @@ namespace SOLRINIX.Network {
     /// 网络事件处回调函数
     /// </summary>
     public delegate void NetEventHandler(object sender, NetEventArgs e);
-    public delegate void StateReceivedEventHandler(IPEndPoint iep, NetState ep);
+    public delegate void StateReceivedEventHandler(IPEndPoint iep, NetState state);
     public delegate void DataReceivedEventHandler(IPEndPoint iep, byte[] data);
 
 }

@@ -166,10 +166,10 @@ namespace SOLRINIX.Network {
                 //关掉udp接收不到发送端关闭后的ICMP错误提示
                 uint IOC_IN = 0x80000000;
                 uint IOC_VENDOR = 0x18000000;
-                uint x = IOC_IN | IOC_VENDOR | 12;
+                uint SIO_UDP_CONNRESET = IOC_IN | IOC_VENDOR | 12;
                 // The control code's top bit does not fit in a positive int, so it is cast
                 // unchecked; the option value is the single byte converted from false.
-                if (Type.GetType("Mono.Runtime") == null) mServer.Client.IOControl(unchecked((int)x), new byte[] { Convert.ToByte(false) }, null);
+                if (Type.GetType("Mono.Runtime") == null) mServer.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
             }
             catch (SocketException ex) {
                 return ex;
