@@ -37,7 +37,7 @@ namespace SOLRINIX.Network
 			_maxclient = maxclient;			//服务器支持的最大客户数...
 		}
 
-		public TcpSvr(ushort port) : this(port , (ushort)defaultmaxclient)
+		public TcpSvr(ushort port) : this(port , defaultmaxclient)
 		{
 		}
 
@@ -289,8 +289,7 @@ namespace SOLRINIX.Network
                     //必须要能够找到匹配的用以映射的到SessionTable的匹配上的Key值作为索引维度...
                     Debug.Assert(recvdataclient != null);
                     //为了发送数据报向某个客户端，这个操作可以调用心跳服务器自定义的句柄实现向某个列表当中的客户端发送数据报文...
-                    ICloneable cloneable = recvdataclient;
-                    Session nextclient = (Session)cloneable.Clone();
+                    Session nextclient = (Session)recvdataclient.Clone();
                     nextclient.Datagram = databytes;
 
                     //产生一个数据已接收的信号量，并通知给订阅者...
@@ -307,10 +306,8 @@ namespace SOLRINIX.Network
 				//任何接收错误(不只是10054连接被重置)都结束该会话..
 				closeclient(client , Session.exittype.exceptionexit);
 			}
-			catch(ObjectDisposedException disexp)
+			catch(ObjectDisposedException)
 			{
-				if(disexp != null)
-				{ disexp = null; }
 			}
 		}
 
@@ -335,7 +332,7 @@ namespace SOLRINIX.Network
 			//发送中客户端断开:错误在此截住,会话由接收回调关闭..
 			try
 			{
-				int resetlen = resetclient.EndSend(iar);
+				resetclient.EndSend(iar);
 			}
 			catch(SocketException exp)
 			{

@@ -420,9 +420,8 @@ namespace SOLRINIX.Network
         /// </summary>
         protected void Listener()
         {
-            // The initial value is always replaced by the result of CreateServer or CreateClient,
-            // where null means success.
-            System.Net.Sockets.SocketException ex =  new System.Net.Sockets.SocketException();
+            // ex is the result of CreateServer or CreateClient, where null means success.
+            System.Net.Sockets.SocketException ex;
 
             if (_isserver)
                 ex = CreateServer();
