@@ -196,11 +196,11 @@ namespace NetConfig
         {
             bool isHasItem = false;
             if (data == null) return;
-            string[] dataHex = Encoding.Default.GetString(data, 0, data.Length).Split(new char[] { ',' });
-            if (dataHex.Length < 3) return;
-            string strIP = dataHex[0];
-            string strMac = dataHex[1];
-            string strDevName = dataHex[2];
+            string[] fields = Encoding.Default.GetString(data, 0, data.Length).Split(new char[] { ',' });
+            if (fields.Length < 3) return;
+            string strIP = fields[0];
+            string strMac = fields[1];
+            string strDevName = fields[2];
 
             foreach (ListViewItem item in listView_Dev.Items)
             {
@@ -349,22 +349,22 @@ namespace NetConfig
 
         public static byte[] IPToBytes(string info)
         {
-            byte[] iniSamBuffer = new byte[4];
+            byte[] bytes = new byte[4];
             string[] arr = info.Trim().Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-            iniSamBuffer[0] = Convert.ToByte(arr[0]);
-            iniSamBuffer[1] = Convert.ToByte(arr[1]);
-            iniSamBuffer[2] = Convert.ToByte(arr[2]);
-            iniSamBuffer[3] = Convert.ToByte(arr[3]);
-            return iniSamBuffer;
+            bytes[0] = Convert.ToByte(arr[0]);
+            bytes[1] = Convert.ToByte(arr[1]);
+            bytes[2] = Convert.ToByte(arr[2]);
+            bytes[3] = Convert.ToByte(arr[3]);
+            return bytes;
         }
 
         public static byte[] PortToBytes(string info)
         {
-            byte[] iniSamBuffer = new byte[2];
-            int tmp = Convert.ToInt32(info);
-            iniSamBuffer[0] = Convert.ToByte(tmp % 256);
-            iniSamBuffer[1] = Convert.ToByte(tmp / 256);
-            return iniSamBuffer;
+            byte[] bytes = new byte[2];
+            int port = Convert.ToInt32(info);
+            bytes[0] = Convert.ToByte(port % 256);
+            bytes[1] = Convert.ToByte(port / 256);
+            return bytes;
         }
 
         public static int BytesToPort(byte[] bytArray, int index)
@@ -628,9 +628,9 @@ namespace NetConfig
 
         private bool CheckMac(string mac)
         {
-            foreach (string MacIndex in OldMacArray)
+            foreach (string oldMac in OldMacArray)
             {
-                if (MacIndex == mac) return false;
+                if (oldMac == mac) return false;
             }
             OldMacArray.Add(mac);
             SaveNewMac(mac);
@@ -652,10 +652,10 @@ namespace NetConfig
             List<string> res = new List<string>();
             FileStream fs = new FileStream(Application.StartupPath + "\\maclist.ads", FileMode.OpenOrCreate);
             StreamReader sr = new StreamReader(fs);
-            string ss;
-            while ((ss = sr.ReadLine()) != null)
+            string line;
+            while ((line = sr.ReadLine()) != null)
             {
-                res.Add(ss.Trim());
+                res.Add(line.Trim());
             }
             sr.Close();
             fs.Close();
