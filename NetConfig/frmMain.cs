@@ -288,7 +288,7 @@ namespace NetConfig
             builder.Append(nMsg);
             builder.Append(argLen);
             builder.Append(ArgByte);
-            builder.Append((byte)ConvertData.XOR(builder.GetByteArray(), 0, builder.GetByteArray().Length));
+            builder.Append(ConvertData.XOR(builder.GetByteArray(), 0, builder.GetByteArray().Length));
 
             return builder.GetByteArray();
         }
