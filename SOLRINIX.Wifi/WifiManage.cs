@@ -86,7 +86,6 @@ namespace SOLRINIX.Wifi
 
                    foreach (Wlan.WlanProfileInfo pinfo in pinfoList)
                    {
-                       String profileName = pinfo.profileName; // this is typically the network's SSID
                        string profileXml = wlanInterface.GetProfileXml(pinfo.profileName);
                        System.Console.WriteLine(profileXml.ToString());
 
@@ -104,12 +103,9 @@ namespace SOLRINIX.Wifi
            public void ConnectToSSID(WIFISSID ssid, string ssidname, string auth, string encry, string key)
            {
                
-              string ss = ssidname; //wifi名称
-              string hex_name = StringToHex(ss);//wifi名称转换成16进制
+              string hex_name = StringToHex(ssidname);//wifi名称转换成16进制
 
               string NetworkKey = System.Security.SecurityElement.Escape(key);//wifi密码(转义XML特殊字符后写入配置)
-              string networkAuth = auth;//wifi认证方式
-              string networkEncry = encry;//wifi加密方式
 
               string profileXml = string.Format("<?xml version=\"1.0\"?>" +
               "<WLANProfile xmlns=\"http://www.microsoft.com/networking/WLAN/profile/v1\">" +
@@ -129,9 +125,9 @@ namespace SOLRINIX.Wifi
               "   </SSIDConfig>" +
               Environment.NewLine +
               "   <connectionType>ESS</connectionType>",
-              System.Security.SecurityElement.Escape(ss), hex_name, networkAuth, networkEncry, NetworkKey);//名称转义后写入XML
+              System.Security.SecurityElement.Escape(ssidname), hex_name, auth, encry, NetworkKey);//名称转义后写入XML
 
-              if (networkAuth == "OPEN")
+              if (auth == "OPEN")
               {
                   profileXml = profileXml + string.Format(
               "   <connectionMode>manual</connectionMode>" +
@@ -143,7 +139,7 @@ namespace SOLRINIX.Wifi
               "       <security>" +
               Environment.NewLine +
               "           <authEncryption>",
-              ss, hex_name, networkAuth, networkEncry, NetworkKey);
+              ssidname, hex_name, auth, encry, NetworkKey);
               }
               else
               {
@@ -157,16 +153,16 @@ namespace SOLRINIX.Wifi
               "       <security>" +
               Environment.NewLine +
               "           <authEncryption>",
-              ss, hex_name, networkAuth, networkEncry, NetworkKey);
+              ssidname, hex_name, auth, encry, NetworkKey);
               }
 
-              if (networkAuth == "OPEN")
+              if (auth == "OPEN")
               {
                   profileXml = profileXml + string.Format(
               "               <authentication>{2}</authentication>" +
               Environment.NewLine +
               "               <encryption>{3}</encryption>",
-              ss, hex_name, networkAuth.ToLower(), networkEncry.ToLower(), NetworkKey);
+              ssidname, hex_name, auth.ToLower(), encry.ToLower(), NetworkKey);
               }
               else
               {
@@ -174,16 +170,16 @@ namespace SOLRINIX.Wifi
               "               <authentication>{2}</authentication>" +
               Environment.NewLine +
               "               <encryption>{3}</encryption>",
-              ss, hex_name, networkAuth, networkEncry, NetworkKey);
+              ssidname, hex_name, auth, encry, NetworkKey);
               }
 
               profileXml = profileXml + string.Format(
               "               <useOneX>false</useOneX>" +
               Environment.NewLine +
               "           </authEncryption>",
-              ss, hex_name, networkAuth, networkEncry, NetworkKey);
+              ssidname, hex_name, auth, encry, NetworkKey);
 
-              if (networkAuth == "WPA2PSK" || networkAuth == "WPAPSK")
+              if (auth == "WPA2PSK" || auth == "WPAPSK")
               {
                   profileXml = profileXml + string.Format(
                       "           <sharedKey>" +
@@ -195,7 +191,7 @@ namespace SOLRINIX.Wifi
                       "               <keyMaterial>{4}</keyMaterial>" +
                       Environment.NewLine +
                       "           </sharedKey>",
-                      ss, hex_name, networkAuth, networkEncry, NetworkKey);
+                      ssidname, hex_name, auth, encry, NetworkKey);
               }
 
               profileXml = profileXml + string.Format(
@@ -204,14 +200,14 @@ namespace SOLRINIX.Wifi
               "   </MSM>" +
               Environment.NewLine +
               "</WLANProfile>",
-              ss, hex_name, networkAuth, networkEncry, NetworkKey);
+              ssidname, hex_name, auth, encry, NetworkKey);
 
               if (ssidTemp.wlanInterface != null)//先取下上次挂上的连接提示,一次连接只提示一次
                   ssidTemp.wlanInterface.WlanConnectionNotification -= new WlanClient.WlanInterface.WlanConnectionNotificationEventHandler(wlanInterface_WlanConnectionNotification);
               ssidTemp = ssid;
               ssid.wlanInterface.WlanConnectionNotification += new WlanClient.WlanInterface.WlanConnectionNotificationEventHandler(wlanInterface_WlanConnectionNotification);
               ssid.wlanInterface.SetProfile(Wlan.WlanProfileFlags.AllUser, profileXml, true);
-              ssid.wlanInterface.Connect(Wlan.WlanConnectionMode.Profile, Wlan.Dot11BssType.Any, ss);
+              ssid.wlanInterface.Connect(Wlan.WlanConnectionMode.Profile, Wlan.Dot11BssType.Any, ssidname);
            }
 
            /// <summary>
