@@ -115,7 +115,7 @@ namespace SOLRINIX.Wifi
         private void ClickNext(object sender, EventArgs e)
         {
             //选择WIFI模式
-            if (sender.GetType() == new WifiType().GetType())
+            if (sender.GetType() == typeof(WifiType))
             {
                 WPub = (sender as WifiType).GetPub();
                 // A Mode of 0 jumps to the access-point step (2); every other value goes to the
@@ -124,14 +124,14 @@ namespace SOLRINIX.Wifi
                     ShowFormControl(2);
                 else ShowFormControl(1);
             }
-            else if (sender.GetType() == new WifiSTA().GetType())
+            else if (sender.GetType() == typeof(WifiSTA))
             {
                 WSTA = (sender as WifiSTA).GetSTA();
                 // The station result is stored and the dialog closes at once, leaving WAP as it
                 // was.
                 ShowFormControl(10);
             }
-            else if (sender.GetType() == new WifiAP().GetType())
+            else if (sender.GetType() == typeof(WifiAP))
             {
                 WAP = (sender as WifiAP).GetAP();
                 ShowFormControl(10);
@@ -146,14 +146,14 @@ namespace SOLRINIX.Wifi
         private void ClickPrevious(object sender, EventArgs e)
         {
             //选择WIFI模式
-            if (sender.GetType() == new WifiType().GetType()) { } //无动作
-            else if (sender.GetType() == new WifiSTA().GetType())
+            if (sender.GetType() == typeof(WifiType)) { } //无动作
+            else if (sender.GetType() == typeof(WifiSTA))
             {
                 // Previous from either settings step returns to mode selection; Previous on that
                 // first step does nothing.
                 ShowFormControl(0);
             }
-            else if (sender.GetType() == new WifiAP().GetType())
+            else if (sender.GetType() == typeof(WifiAP))
             {
                 ShowFormControl(0);
             }
